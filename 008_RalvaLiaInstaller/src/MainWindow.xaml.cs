@@ -1,0 +1,48 @@
+using EvveVia.Configurations;
+using EvveVia.UpdateCore;
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using System.Windows;
+
+namespace RalvaLia.Installer
+{
+    public partial class MainWindow
+    {
+        public MainWindow()
+        {
+            this.InitializeComponent();
+            Loaded += MainWindow_Loaded;
+        }
+
+        private async void MainWindow_Loaded(object sender, RoutedEventArgs e)
+        {
+            // The install runs on a pool thread so the UI thread stays free; after the await,
+            // Close runs back on the UI thread.
+            await Task.Run(InstallInNewThread);
+            Close();
+        }
+
+        private void InstallInNewThread()
+        {
+            try
+            {
+                // If the value is absent this reads the empty string, which File.Exists rejects.
+                string installedPackFile = RegistryTool.GetValue("RalvaLia", "LazeInstall", string.Empty).ToString();
+                if (!File.Exists(installedPackFile))
+                {
+                    Close();
+                }
+                var filesInPackFile = XmlBaseSettings<FileInfoList>.Load(installedPackFile, false);
+                var downloader = new Downloader(Path.GetDirectoryName(installedPackFile));
+                downloader.InstallAndCopyLazeInstallFiles(filesInPackFile.Files);
+            }
+            catch (Exception)
+            {
+            }
+            // This runs even when the install throws, because the catch swallows every exception,
+            // so a failed update is not retried.
+            RegistryTool.SetValue("RalvaLia", "LazeInstall", string.Empty);
+        }
+    }
+}
