@@ -31,10 +31,9 @@ namespace EvveVia.Database
         {
             var connStr = CreateConnectionString(dbtype, fileName, passwd);
 
-            // Creates the ADOX Catalog COM object by its class ID, so a missing or unregistered
-            // ADOX raises here before any file is touched.
-            var t = Type.GetTypeFromCLSID(new Guid("00000602-0000-0010-8000-00AA006D2EA4"));
-            var catalog = Activator.CreateInstance(t) as ADOX.Catalog;
+            // Creates the ADOX Catalog COM object, so a missing or unregistered ADOX raises here
+            // before any file is touched.
+            var catalog = new ADOX.Catalog();
             if (catalog == null)
             {
                 throw new Exception("catalog 생성 실패 - " + connStr);
