@@ -1,18 +1,17 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Threading;
+using System.Net;
+using System.Net.Sockets;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace RalvaLia.Tests
 {
-    /// <summary>Starts stubs/AT50/at50sim.py on /dev/ttyUSB50 with the given records (JSON).</summary>
-    sealed class At50Simulator : IDisposable
+    /// <summary>Runs a stand-in script of stubs/ until disposed; the script prints "ready" once it serves.</summary>
+    class StandIn : IDisposable
     {
-        public const string Port = "/dev/ttyUSB50";
         readonly Process process;
 
         public static string RepoRoot
@@ -26,12 +25,18 @@ namespace RalvaLia.Tests
             }
         }
 
-        public At50Simulator(string recordsJson, bool silent = false)
+        public static int FreePort()
         {
-            var records = Path.Combine(CoreTests.NewDir(), "records.json");
-            File.WriteAllText(records, recordsJson);
-            var script = Path.Combine(RepoRoot, "stubs", "AT50", "at50sim.py");
-            process = Process.Start(new ProcessStartInfo("python3", $"{script} --port {Port} --records {records}" + (silent ? " --silent" : ""))
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public StandIn(string script, string arguments)
+        {
+            process = Process.Start(new ProcessStartInfo("python3", Path.Combine(RepoRoot, "stubs", script) + " " + arguments)
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
@@ -43,6 +48,24 @@ namespace RalvaLia.Tests
         {
             Process.Start("kill", "-TERM " + process.Id).WaitForExit();
             process.WaitForExit(5000);
+        }
+    }
+
+    /// <summary>The AT-50 simulator on /dev/ttyUSB50 with the given records (JSON).</summary>
+    sealed class At50Simulator : StandIn
+    {
+        public const string Port = "/dev/ttyUSB50";
+
+        public At50Simulator(string recordsJson, bool silent = false)
+            : base("AT50/at50sim.py", $"--port {Port} --records {WriteRecords(recordsJson)}" + (silent ? " --silent" : ""))
+        {
+        }
+
+        static string WriteRecords(string json)
+        {
+            var records = Path.Combine(CoreTests.NewDir(), "records.json");
+            File.WriteAllText(records, json);
+            return records;
         }
 
         /// <summary>Two days out of order, an empty slot, a day with noise and a day that answers an error.</summary>
