@@ -232,6 +232,7 @@ namespace RalvaLia.Tests
         public void Network_identity_of_this_machine()
         {
             Assert.Equal(System.Net.Dns.GetHostName(), Network.GetHostName());
+            Assert.NotNull(System.Reflection.Assembly.GetEntryAssembly());
             Assert.All(Network.GetLocalIPAddress(), ip => Assert.True(Validations.IsIpAddressText(ip)));
         }
     }

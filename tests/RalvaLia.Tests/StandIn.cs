@@ -18,7 +18,7 @@ namespace RalvaLia.Tests
         {
             get
             {
-                var dir = AppDomain.CurrentDomain.BaseDirectory;
+                var dir = Path.GetDirectoryName(typeof(StandIn).Assembly.Location);
                 while (!File.Exists(Path.Combine(dir, "RalvaLia.slnx")))
                     dir = Path.GetDirectoryName(dir.TrimEnd('/'));
                 return dir;
