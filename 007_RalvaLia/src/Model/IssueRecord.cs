@@ -47,7 +47,7 @@ namespace RalvaLia.Model
                 var rec = new TableRecord();
                 rec.UnitFee = (decimal)item.UnitFee;
                 rec.KeyNo = item.SpeedNumber;
-                rec.FeeType = item.FeeType == FeeTypes.없음 ? "" : item.FeeType.ToString();
+                rec.FeeType = item.FeeType == FeeTypes.유료 ? "" : item.FeeType.ToString();
                 rec.TotalCount = item.IssueCount;
                 rec.DeficitCount = item.DeficitCount;
                 rec.ActualCount = item.ActualCount;

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using EvveVia.Hangul;
 
 namespace RalvaLia.View
 {
