@@ -34,7 +34,7 @@ namespace RalvaLia.Excel
             try
             {
                 // The application is registered first and released last.
-                excel = add((Excel.Application)Activator.CreateInstance(System.Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"))));
+                excel = add(new Excel.Application());
             }
             catch (Exception ex)
             {
