@@ -40,9 +40,20 @@ namespace RalvaLia.Tests
             Free,
         }
 
+        /// <summary>The run's scratch folders, beside the test assembly; the next run starts by removing them.</summary>
+        static readonly string ScratchRoot = CreateScratchRoot();
+
+        static string CreateScratchRoot()
+        {
+            var root = Path.Combine(Path.GetDirectoryName(typeof(CoreTests).Assembly.Location), "scratch");
+            if (Directory.Exists(root))
+                Directory.Delete(root, true);
+            return root;
+        }
+
         internal static string NewDir()
         {
-            var dir = Path.Combine(Path.GetTempPath(), "ralvalia-" + Guid.NewGuid().ToString("N"));
+            var dir = Path.Combine(ScratchRoot, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return dir;
         }
