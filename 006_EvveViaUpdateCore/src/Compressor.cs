@@ -15,7 +15,7 @@ namespace EvveVia.UpdateCore
         /// <summary>
         /// 압축 파일 확장자
         /// </summary>
-        public const string ZipExt = ".zip";
+        private const string ZipExt = ".zip";
 
         /// <summary>
         /// SourceDirectory의 파일들을 하나씩 압축하여 TargetDirectory에 두고, 파일 목록을 MapFilePath에 저장

@@ -8,13 +8,5 @@ namespace EvveVia.UpdateCore
     public class FileInfoList : XmlBaseSettings<FileInfoList>
     {
         public FileInfo[] Files { get; set; }
-
-        public override void InitializeClassOrCollection()
-        {
-            if (Files == null)
-            {
-                Files = new FileInfo[0];
-            }
-        }
     }
 }
