@@ -124,6 +124,32 @@ namespace RalvaLia.Tests
         }
 
         [Fact]
+        public void Setting_screen_orders_sign_names_and_clears_key_names()
+        {
+            File.Delete(FilePathDefines.SettingXml);
+            File.Delete(FilePathDefines.KeyMapXml);
+            var xml = SettingsXml.Load();
+            xml.Setting.SignNames = new[] { "담당", "팀장", "과장" };
+            xml.Save();
+
+            var view = new SettingViewModel(null);
+            view.MoveUpSignCommand.Execute(0);
+            view.MoveDownSignCommand.Execute(2);
+            view.MoveDownSignCommand.Execute(null);
+            Assert.Equal(new[] { "담당", "팀장", "과장" }, view.Setting.SignNames);
+            view.MoveUpSignCommand.Execute(2);
+            view.DeleteSignCommand.Execute("담당");
+            Assert.Equal(new[] { "과장", "팀장" }, view.Setting.SignNames);
+
+            view.KeyMap[0].CertName = "등본";
+            view.KeyMap[1].CertName = "초본";
+            view.DeleteKeyMapCommand.Execute(view.KeyMap[0]);
+            Assert.Equal(new[] { "", "초본" }, view.KeyMapSetting.KeyMap.Take(2).Select(k => k.CertName));
+            view.DeleteAllKeyMapCommand.Execute(null);
+            Assert.All(view.KeyMapSetting.KeyMap, k => Assert.Equal("", k.CertName));
+        }
+
+        [Fact]
         public void Per_fee_view_groups_rows_by_fee()
         {
             var record = ImportFromDevice(7);
