@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -237,6 +238,16 @@ namespace RalvaLia.Tests
 #pragma warning restore 618
             var rolled = new[] { 1, 2, 11 }.WithRollup(x => x / 10, g => g.Sum() * 100, -1).ToList();
             Assert.Equal(new[] { 1, 2, 300, 11, 1100, -1 }, rolled);
+
+            var items = new ObservableCollection<int>(Enumerable.Range(1, 25));
+            int page, pages;
+            Assert.Equal(new[] { 21, 22, 23, 24, 25 }, items.Paging(5, out page, out pages, 10));
+            Assert.Equal(new[] { 3, 3 }, new[] { page, pages });
+            Assert.Equal(10, items.Paging(0, out page, out pages, 10).Count);
+            Assert.Equal(1, page);
+            Assert.Equal(new[] { 5, 10 }, items.Filter(x => x % 5 == 0).Take(2));
+            Assert.Equal("a-b+c", "a-b-c".Replace("-", "+", StringExtension.ReplaceOptions.Last));
+            Assert.Equal("a+b-c", "a-b-c".Replace("-", "+", StringExtension.ReplaceOptions.First));
         }
 
         [Fact]
