@@ -6,27 +6,13 @@ using System.Windows.Input;
 
 namespace Microsoft.Practices.Prism.Commands
 {
-    public class DelegateCommand : ICommand
+    public class DelegateCommand : DelegateCommand<object>
     {
-        private readonly Action executeMethod;
-
         public DelegateCommand(Action executeMethod)
+            : base(parameter => executeMethod())
         {
             if (executeMethod == null)
                 throw new ArgumentNullException("executeMethod");
-            this.executeMethod = executeMethod;
-        }
-
-        public event EventHandler CanExecuteChanged { add { } remove { } }
-
-        public bool CanExecute(object parameter)
-        {
-            return true;
-        }
-
-        public void Execute(object parameter)
-        {
-            executeMethod();
         }
     }
 
