@@ -14,7 +14,7 @@ as ntext, as SQL Server sends FOR XML results.
 
 Usage: sqlserver_standin.py --port 14330 --user sa --password <password> --procedures <folder> [--database <file>]
 """
-import argparse, os, re, socket, socketserver, sqlite3, struct, threading
+import argparse, os, re, socketserver, sqlite3, struct, threading
 
 COLLATION = bytes([0x09, 0x04, 0xD0, 0x00, 0x34])  # Latin1_General_CI_AS (code page 1252)
 PACKET_SIZE = 4096

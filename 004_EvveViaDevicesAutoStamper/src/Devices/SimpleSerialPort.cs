@@ -32,11 +32,6 @@ namespace EvveVia.Devices
         /// </summary>
         public Action<Exception, bool, string, string, int> LogExceptionAction { get; set; }
 
-        /// <summary>
-        /// 열려 있는 포트 이름
-        /// </summary>
-        public string PortName { get; private set; }
-
         public bool IsOpen
         {
             get { return Port != null && Port.IsOpen; }
@@ -83,7 +78,6 @@ namespace EvveVia.Devices
             port.Open();
 
             this.Port = port;
-            this.PortName = portName;
             this.ReceiveThread = new Thread(ReceiveLoop) { IsBackground = true, Name = "Serial " + portName };
             this.ReceiveThread.Start(port);
             Log(portName + " 열림");
@@ -101,7 +95,6 @@ namespace EvveVia.Devices
             }
 
             this.Port = null;
-            this.PortName = null;
             try
             {
                 port.Close();
