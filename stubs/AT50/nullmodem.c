@@ -4,6 +4,10 @@
  * pseudo-terminal refuses. Loaded with LD_PRELOAD into the process that opens the port, this lets
  * those calls succeed on a pseudo-terminal: what is set is kept, and what is read shows the
  * crossed lines of a null-modem cable (DTR -> DSR and CD, RTS -> CTS).
+ * A pseudo-terminal carries no parity bit either: the kernel drops PARENB, and tcsetattr answers
+ * EINVAL for it from the port's second open on. When the real call fails so for settings that ask
+ * for parity, the same settings are applied without the parity bits and success is reported, as a
+ * real serial port keeps them.
  * Build: gcc -shared -fPIC -o libnullmodem.so nullmodem.c -ldl
  */
 #define _GNU_SOURCE
@@ -11,6 +15,7 @@
 #include <errno.h>
 #include <stdarg.h>
 #include <sys/ioctl.h>
+#include <termios.h>
 
 static int lines = TIOCM_DTR | TIOCM_RTS;
 
@@ -43,4 +48,19 @@ int ioctl(int fd, unsigned long request, ...)
     case TIOCMBIC: lines &= ~*(int *)arg; return 0;
     }
     return result;
+}
+
+int tcsetattr(int fd, int actions, const struct termios *settings)
+{
+    static int (*real_tcsetattr)(int, int, const struct termios *);
+    if (!real_tcsetattr)
+        real_tcsetattr = (int (*)(int, int, const struct termios *))dlsym(RTLD_NEXT, "tcsetattr");
+
+    int result = real_tcsetattr(fd, actions, settings);
+    if (result == 0 || errno != EINVAL || !(settings->c_cflag & PARENB))
+        return result;
+
+    struct termios without_parity = *settings;
+    without_parity.c_cflag &= ~(PARENB | PARODD);
+    return real_tcsetattr(fd, actions, &without_parity);
 }

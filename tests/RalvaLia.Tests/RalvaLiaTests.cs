@@ -32,13 +32,25 @@ namespace RalvaLia.Tests
         [Fact]
         public void Import_a_day_from_the_device_with_key_names()
         {
-            IssueRecord.KeyMap = new System.Collections.Generic.Dictionary<int, string> { { 1, "주민등록등본" }, { 3, "무료 등본" } };
+            File.Delete(FilePathDefines.KeyMapXml);
+            var keyMap = KeyMapXml.Load();
+            keyMap.KeyMap.KeyMap[0].CertName = "주민등록등본";
+            keyMap.KeyMap.KeyMap[2].CertName = "무료 등본";
+            keyMap.Save();
+            var main = new MainViewModel(null);
+
+            IssueRecord record;
             using (new At50Simulator(At50Simulator.Records))
             {
+                // DeviceIndexView의 순서: 한 관리자로 목록을 읽고, 고른 날을 읽는다
                 var manager = new RecordManager();
                 Assert.Equal(new[] { 2, 7, 9 }, manager.GetDeviceIndexs().Select(i => i.Index));
+                record = manager.GetDeviceRecord(7, new DateTime(2024, 3, 6, 9, 30, 15));
+                Assert.Throws<Exception>(() => manager.GetDeviceRecord(9, DateTime.Now));
             }
-            var record = ImportFromDevice(7);
+            main.RecordView = new RecordViewModel(null, record);
+            main.DataLoaded = true;
+            main.RefreshKeyMapCommand.Execute(null);
 
             Assert.Equal(new DateTime(2024, 3, 5), record.IssueDate);
             Assert.Equal(new DateTime(2024, 3, 6, 9, 30, 15), record.ImportDateTime);
@@ -52,14 +64,12 @@ namespace RalvaLia.Tests
             Assert.Equal(new[] { "주민등록등본", "", "무료 등본", "", "" }, record.Record.Select(r => r.CertName));
             Assert.Equal(new[] { "", "", "무료", "Fax", "" }, record.Record.Select(r => r.FeeType));
             Assert.Equal(5000m, record.Record.First().ActualAmount);
-            Assert.Throws<Exception>(() => ImportFromDevice(9));
         }
 
         [Fact]
         public void Close_a_day_then_list_and_reopen_it()
         {
             var manager = FreshDatabase();
-            IssueRecord.KeyMap.Clear();
             var record = ImportFromDevice(7);
             record.Record.First().CertName = "등본 \"원본\"";
             record.Card.CreditAmount = 3000m;
