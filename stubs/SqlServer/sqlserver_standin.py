@@ -3,8 +3,10 @@
 
 It listens on 127.0.0.1 and speaks as much of the TDS protocol as SqlClient needs: pre-login
 without encryption, a SQL-authentication login checked against the user and password it is
-given, SQL batches, and remote procedure calls with input, output and return-value parameters.
-What it receives runs on one SQLite database (file or :memory:).
+given, SQL batches, and remote procedure calls with input, output and return-value parameters,
+sp_executesql among them (how SqlClient sends a text command that has parameters). What it
+receives runs on one SQLite database (file or :memory:). DATETIME parameters arrive as text that
+SQLite compares in order ('2024-03-01 09:30:00.000'); such text goes back to a DATETIME output.
 
 Stored procedures come from a folder: <name>.sql is procedure <name>, statements separated by ';'.
 Parameters are bound by name (@name). A SELECT whose columns are all named after parameters
@@ -14,10 +16,12 @@ as ntext, as SQL Server sends FOR XML results.
 
 Usage: sqlserver_standin.py --port 14330 --user sa --password <password> --procedures <folder> [--database <file>]
 """
-import argparse, os, re, socketserver, sqlite3, struct, threading
+import argparse, datetime, os, re, socketserver, sqlite3, struct, threading
 
 COLLATION = bytes([0x09, 0x04, 0xD0, 0x00, 0x34])  # Latin1_General_CI_AS (code page 1252)
 PACKET_SIZE = 4096
+SP_EXECUTESQL = 10                                      # procedure id SqlClient sends for sp_executesql
+DATETIME_BASE = datetime.datetime(1900, 1, 1)
 
 
 def b_varchar(text):
@@ -81,6 +85,12 @@ def encode_value(type_info, value):
             return b"\x00"
         data = str(value).encode("utf-16-le")
         return b"\x10" + b"\x00" * 16 + b"\x00" * 8 + struct.pack("<i", len(data)) + data
+    if kind == 0x6F:                                    # DATETIMN(8): days since 1900, 1/300 s ticks
+        if value is None:
+            return b"\x00"
+        since = datetime.datetime.fromisoformat(str(value)) - DATETIME_BASE
+        ticks = round((since.seconds + since.microseconds / 1000000) * 300)
+        return b"\x08" + struct.pack("<iI", since.days, ticks)
     raise ValueError("type 0x%02X" % kind)
 
 
@@ -137,6 +147,14 @@ def read_value(type_info, data, pos):
             return struct.unpack("<i", raw)[0] / 10000, pos
         high, low = struct.unpack("<iI", raw)
         return ((high << 32) | low) / 10000, pos
+    if kind == 0x6F:
+        if size == 4:
+            days, minutes = struct.unpack("<HH", raw)
+            at = DATETIME_BASE + datetime.timedelta(days=days, minutes=minutes)
+        else:
+            days, ticks = struct.unpack("<iI", raw)
+            at = DATETIME_BASE + datetime.timedelta(days=days, milliseconds=round(ticks * 10 / 3))
+        return at.isoformat(" ", "milliseconds"), pos
     return int.from_bytes(raw, "little", signed=True), pos
 
 
@@ -197,8 +215,11 @@ class Session:
         pos = struct.unpack_from("<I", data, 0)[0]         # ALL_HEADERS
         length, pos = struct.unpack_from("<H", data, pos)[0], pos + 2
         if length == 0xFFFF:
-            return error(2812, "Procedure ids are not supported.") + done(0xFE, 0x02)
-        name, pos = data[pos:pos + 2 * length].decode("utf-16-le"), pos + 2 * length + 2   # name, option flags
+            name, pos = struct.unpack_from("<H", data, pos)[0], pos + 4                     # id, option flags
+            if name != SP_EXECUTESQL:
+                return error(2812, "Procedure id %d is not supported." % name) + done(0xFE, 0x02)
+        else:
+            name, pos = data[pos:pos + 2 * length].decode("utf-16-le"), pos + 2 * length + 2   # name, option flags
         params = []
         while pos < len(data):
             size, pos = data[pos], pos + 1
@@ -208,11 +229,14 @@ class Session:
             value, pos = read_value(type_info, data, pos)
             params.append([pname, bool(status & 0x01), type_info, value])
 
-        path = os.path.join(self.server.procedures, name.split(".")[-1].strip("[]") + ".sql")
-        if not os.path.isfile(path):
-            return error(2812, "Could not find stored procedure '%s'." % name) + done(0xFE, 0x02)
-        with open(path, encoding="utf-8") as f:
-            statements = split_statements(f.read())
+        if name == SP_EXECUTESQL:                       # @stmt, @params (declarations), then the values
+            statements = split_statements(params[0][3])
+        else:
+            path = os.path.join(self.server.procedures, name.split(".")[-1].strip("[]") + ".sql")
+            if not os.path.isfile(path):
+                return error(2812, "Could not find stored procedure '%s'." % name) + done(0xFE, 0x02)
+            with open(path, encoding="utf-8") as f:
+                statements = split_statements(f.read())
 
         bound = {p[0].lstrip("@"): p[3] for p in params}
         out, status = b"", 0

@@ -50,6 +50,12 @@ namespace RalvaLia.Tests
                     Assert.Equal(500.0, reader.GetDouble(1));
                 }
                 Assert.Equal(1, client.ExecNoneQuery("UPDATE Fee SET Amount = 700 WHERE Name = '인감'"));
+
+                var insert = new SqlCommand("INSERT INTO Fee (Name, Amount) VALUES (@Name, @Amount)");
+                insert.Parameters.AddWithValue("@Name", "가족관계");
+                insert.Parameters.AddWithValue("@Amount", 1000);
+                Assert.Equal(1, client.ExecNoneQueryCommand(insert));
+                Assert.Equal(1000L, client.ExecQueryToDataTable("SELECT Amount FROM Fee WHERE Name = '가족관계'").Rows[0]["Amount"]);
             }
         }
 
@@ -68,6 +74,10 @@ namespace RalvaLia.Tests
                 Assert.Equal(new[] { "등본", "인감", "가족관계" }, table.Rows.Cast<DataRow>().Select(r => (string)r["Name"]));
                 Assert.Equal(3, count.Value);
                 Assert.Equal("인감", lastName.Value);
+
+                var next = new SPParameter("Next", SqlDbType.DateTime);
+                client.ExecSp("NextDay", new SPParameter("At", new DateTime(2024, 3, 1, 9, 30, 0), SqlDbType.DateTime), next);
+                Assert.Equal(new DateTime(2024, 3, 2, 9, 30, 0), next.Value);
 
                 using (var reader = client.ExecSpReader("FeesOver", new SPParameter("Min", 600, SqlDbType.Int), new SPParameter("Count", SqlDbType.Int), new SPParameter("LastName", SqlDbType.NVarChar, 50)))
                 {

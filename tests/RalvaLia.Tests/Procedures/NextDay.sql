@@ -1,0 +1,1 @@
+SELECT datetime(@At, '+1 day') AS [@Next]
