@@ -90,11 +90,13 @@ namespace RalvaLia.Tests
 
             var last = manager.GetLastRecord(new DateTime(2024, 3, 5));
             Assert.Equal(second.ToString("yyyyMMddHH:mm:ss"), last.CreateDateTime.Value.ToString("yyyyMMddHH:mm:ss"));
+            Assert.Equal(new DateTime(2024, 3, 6, 9, 30, 15), last.ImportDateTime);
             Assert.Equal(record.Record.Select(r => r.KeyNo + r.CertName + r.FeeType + r.UnitFee + "/" + r.TotalCount + "/" + r.DeficitCount),
                 last.Record.Select(r => r.KeyNo + r.CertName + r.FeeType + r.UnitFee + "/" + r.TotalCount + "/" + r.DeficitCount));
             Assert.Equal(new[] { 8600m, 4000m, 600m, 4000m }, new[] { last.Card.TotalAmount, last.Card.CreditAmount, last.Card.TCardAmount, last.Card.CashAmount });
             Assert.Equal(159600m, last.Summary.AnnuallyFee);
-            Assert.Equal(2, manager.GetRecords(new DateTime(2024, 3, 5)).Count());
+            Assert.Equal(new[] { new DateTime(2024, 3, 6, 9, 30, 15), new DateTime(2024, 3, 6, 9, 30, 15) },
+                manager.GetRecords(new DateTime(2024, 3, 5)).Select(r => r.ImportDateTime));
 
             Assert.Throws<Exception>(() => manager.GetLastRecord(new DateTime(2024, 3, 7)));
             var empty = manager.CreateEmpyRecord(new DateTime(2024, 3, 7));

@@ -87,6 +87,7 @@ namespace RalvaLia.Model
                 var rec = new IssueRecord();
                 rec.IssueDate = DateTime.ParseExact(issueDate, "yyyyMMdd", null);
                 rec.CreateDateTime = DateTime.ParseExact(item.CreateDate + item.CreateTime, "yyyyMMddHH:mm:ss", null);
+                rec.ImportDateTime = DateTime.ParseExact(item.ImportDate + item.ImportTime, "yyyyMMddHH:mm:ss", null);
                 rec.Summary = item;
                 var key = new DatabaseKey(item.IssueDate, item.CreateDate, item.CreateTime);
                 rec.Record = TableRecord.Select(db, key);
@@ -105,6 +106,7 @@ namespace RalvaLia.Model
                 throw new Exception("해당 날짜의 데이터가 존재하지 않습니다.");
             }
             result.CreateDateTime = DateTime.ParseExact(sum.CreateDate + sum.CreateTime, "yyyyMMddHH:mm:ss", null);
+            result.ImportDateTime = DateTime.ParseExact(sum.ImportDate + sum.ImportTime, "yyyyMMddHH:mm:ss", null);
             result.Summary = sum;
             var key = new DatabaseKey(sum.IssueDate, sum.CreateDate, sum.CreateTime);
             result.Record = TableRecord.Select(db, key);
