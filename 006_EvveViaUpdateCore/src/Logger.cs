@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using EvveVia.Log4net;
 
 namespace EvveVia.UpdateCore
@@ -18,9 +19,12 @@ namespace EvveVia.UpdateCore
     /// </summary>
     public static class LoggerExtension
     {
-        public static void Log(this Exception ex)
+        public static void Log(this Exception ex
+            , [CallerMemberName] string memberName = ""
+            , [CallerFilePath] string sourceFilePath = ""
+            , [CallerLineNumber] int sourceLineNumber = 0)
         {
-            Logger.Log(ex, true);
+            Logger.Log(ex, true, memberName, sourceFilePath, sourceLineNumber);
         }
 
         public static void Log(this string message)
