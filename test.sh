@@ -8,4 +8,5 @@ gcc -shared -fPIC -o stubs/AT50/libnullmodem.so stubs/AT50/nullmodem.c -ldl
 export LD_PRELOAD="$PWD/stubs/AT50/libnullmodem.so"
 # The Windows Installer stand-in.
 export PATH="$PWD/stubs/msiexec:$PATH"
-dotnet test RalvaLia.slnx
+dotnet build RalvaLia.slnx
+dotnet test RalvaLia.slnx --no-build
