@@ -62,7 +62,7 @@ namespace RalvaLia.Tests
                 Assert.Equal(new DateTime(2024, 3, 4), issue.Date);
                 Assert.Equal(500, issue.Records.Single().UnitFee);
                 var error = Assert.Throws<Exception>(() => at50.GetDetail(9));
-                Assert.Equal("일치하지 않는 명령 수신", error.Message);
+                Assert.Equal("통신 에러 수신", error.Message);
                 at50.Close();
             }
         }

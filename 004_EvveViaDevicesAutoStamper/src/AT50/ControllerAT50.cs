@@ -151,6 +151,7 @@ namespace EvveVia.Devices.AutoStamper.AT50
         protected override void Packet_OnPacketReceived(object sender, PacketReceivedEventArgs<PacketAT50> e)
         {
             PacketAT50 packet = e.Packet;
+            ResCMD cmd = (ResCMD)packet.CMD;
 
             //Command가 정의되어있는 값인지 확인, 시스템 자동 Alive-check 또는 원하는 자료가 아닌 경우는 별도로 분기
             if (!Enum.IsDefined(typeof(ResCMD), (int)packet.CMD))
@@ -161,14 +162,9 @@ namespace EvveVia.Devices.AutoStamper.AT50
 
             #region 수신된 패킷 타입 분리
 
-            // Undefined codes still reach the chain below. They fall into the final else and end
-            // as InvalidCommand, which overwrites UndefinedCommand.
-            ResCMD cmd = (ResCMD)packet.CMD;
             //Error
-            if (cmd == ResCMD.Error)
+            else if (cmd == ResCMD.Error)
             {
-                // An Error reply never matches a request, so the chain below replaces CommError
-                // with InvalidCommand. The error code survives only in the log.
                 this.CommResult = CommResults.CommError;
                 ErrorCodes code = ErrorCodes.UnknownError;
                 if (packet.DATA != null && packet.DATA.Count > 0)
@@ -184,7 +180,7 @@ namespace EvveVia.Devices.AutoStamper.AT50
                 this.Log("에러 수신 - " + code.GetDescription());
             }
             //Alive
-            if (cmd == ResCMD.Alive)
+            else if (cmd == ResCMD.Alive)
             {
                 //Alive 로그는 구분하기 어려우니 따로 로그 기록
                 this.Log("Alive 수신");
@@ -198,7 +194,7 @@ namespace EvveVia.Devices.AutoStamper.AT50
 
             //버전
             #region 버전
-            if (this.lastCommand == ReqCMD.Version && cmd == ResCMD.Version)
+            else if (this.lastCommand == ReqCMD.Version && cmd == ResCMD.Version)
             {
                 this.CommResult = CommResults.Success;
             }
