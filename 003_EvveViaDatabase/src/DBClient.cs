@@ -1,6 +1,8 @@
 using System;
 using System.Data.SqlClient;
 using System.Data;
+using System.IO;
+using System.Text;
 using System.Xml;
 
 namespace EvveVia.Database
@@ -124,8 +126,8 @@ namespace EvveVia.Database
         }
 
         /// <summary>
-        /// In per-call mode the connection closes in finally before the returned XmlReader is read
-        /// by the caller.
+        /// In per-call mode the whole result is read into memory before the connection closes in
+        /// finally, so the returned XmlReader does not depend on the connection.
         /// </summary>
         private XmlReader ExecXmlReader(SqlCommand command)
         {
@@ -136,7 +138,18 @@ namespace EvveVia.Database
 
             try
             {
-                return command.ExecuteXmlReader();
+                XmlReader reader = command.ExecuteXmlReader();
+                if (this.PerCall == true)
+                {
+                    StringBuilder xml = new StringBuilder();
+                    using (reader)
+                    using (XmlWriter writer = XmlWriter.Create(xml, new XmlWriterSettings { ConformanceLevel = ConformanceLevel.Fragment }))
+                    {
+                        writer.WriteNode(reader, true);
+                    }
+                    return XmlReader.Create(new StringReader(xml.ToString()), new XmlReaderSettings { ConformanceLevel = ConformanceLevel.Fragment });
+                }
+                return reader;
             }
             finally
             {

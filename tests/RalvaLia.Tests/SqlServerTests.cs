@@ -89,20 +89,39 @@ namespace RalvaLia.Tests
             }
         }
 
+        static System.Collections.Generic.List<string> FeeNames(System.Xml.XmlReader reader)
+        {
+            var names = new System.Collections.Generic.List<string>();
+            while (reader.Read())
+                if (reader.Name == "fee")
+                    names.Add(reader.GetAttribute("name"));
+            reader.Close();
+            return names;
+        }
+
         [Fact]
-        public void Xml_reader_on_a_kept_open_connection()
+        public void Xml_reader_on_a_kept_open_connection_and_per_call()
         {
             using (var server = Server.StartWithFees())
-            using (var client = new DBClient(server.ConnectionString, false))
             {
-                var reader = client.ExecSpXmlReader("FeesXml", new SPParameter("Min", 500, SqlDbType.Int));
-                var names = new System.Collections.Generic.List<string>();
-                while (reader.Read())
-                    if (reader.Name == "fee")
-                        names.Add(reader.GetAttribute("name"));
-                reader.Close();
-                Assert.Equal(new[] { "등본", "인감" }, names);
-                Assert.Equal(3, client.ExecQueryToDataTable("SELECT * FROM Fee").Rows.Count);
+                using (var client = new DBClient(server.ConnectionString, false))
+                {
+                    Assert.Equal(new[] { "등본", "인감" }, FeeNames(client.ExecSpXmlReader("FeesXml", new SPParameter("Min", 500, SqlDbType.Int))));
+                    Assert.Equal(3, client.ExecQueryToDataTable("SELECT * FROM Fee").Rows.Count);
+                }
+
+                var connection = new SqlConnection(server.ConnectionString);
+                using (var client = new DBClient(connection))
+                {
+                    var insert = new SqlCommand("INSERT INTO Fee WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < @Count) SELECT '수수료' || i, 1000 + i FROM n");
+                    insert.Parameters.AddWithValue("@Count", 400);
+                    Assert.Equal(400, client.ExecNoneQueryCommand(insert));
+
+                    var names = FeeNames(client.ExecSpXmlReader("FeesXml", new SPParameter("Min", 500, SqlDbType.Int)));
+                    Assert.Equal(402, names.Count);
+                    Assert.Equal("수수료400", names.Last());
+                    Assert.Equal(ConnectionState.Closed, connection.State);
+                }
             }
         }
 
