@@ -83,6 +83,8 @@ namespace RalvaLia.Tests
             Assert.False(reread.GetValue(XmlConfig.Types.Int, "device", "port", -1, out value));
             Assert.Equal(-1, value);
             Assert.Equal(new[] { "device", "office" }, reread.GetSections().OrderBy(s => s));
+            Assert.Equal(new[] { "baud", "use" }, reread.GetKeys("Device").OrderBy(k => k));
+            Assert.Null(reread.GetKeys("Printer"));
         }
 
         [Fact]

@@ -119,9 +119,8 @@ namespace EvveVia.SystemEnvironment
         }
 
         /// <summary>
-        /// Directory order is trusted to be ascending; the last "v*" folder whose name looks
-        /// numeric wins. Example: "v4.0.30319" gives "4.0.30319". That fails isNumber, so an
-        /// earlier folder such as "v2.0" would be chosen instead.
+        /// Directory order is trusted to be ascending; the last "v*" folder whose name is a
+        /// dotted number wins. Example: "v4.0.30319" gives "4.0.30319".
         /// </summary>
         private static string getHighestVersion(string installationPath)
         {
@@ -149,8 +148,8 @@ namespace EvveVia.SystemEnvironment
 
         private static bool isNumber(string str)
         {
-            // Accepts at most one dot, such as "4" or "4.0".
-            Regex regex = new Regex(@"^[0-9]+\.?[0-9]*$");
+            // Accepts dotted numbers, such as "4", "3.5" or "4.0.30319".
+            Regex regex = new Regex(@"^[0-9]+(\.[0-9]+)*$");
             return regex.IsMatch(str);
         }
 

@@ -207,11 +207,12 @@ namespace AT.Lib.Config
 		/// <returns>키 목록</returns>
 		public string[] GetKeys(string section)
 		{
-			// Unlike GetValue, this lookup does not lower the name, so the section name must be
-			// lowercase to match. An unknown section gives null, not an empty array.
-			if (this.list.ContainsKey(section))
+			// Like GetValue, the section name is lowered before the lookup. An unknown section gives
+			// null, not an empty array.
+			string _section = section.ToLower();
+			if (this.list.ContainsKey(_section))
 			{
-				return this.list[section].Keys.ToArray();
+				return this.list[_section].Keys.ToArray();
 			}
 			else
 			{
