@@ -39,7 +39,13 @@ namespace EvveVia.Configurations {
                 TextWriter twriter = null;
                 XmlSerializer xmlSerializer = null;
                 try {
-                    xmlSerializer = XmlSerializer.FromTypes(new[] { typeof(T) })[0];
+                    xmlSerializer = new XmlSerializer(typeof(T));
+                    // 암호화 대상 클래스는 사본의 표시된 속성을 암호화하여 저장, 원본 개체는 평문 유지
+                    if (CheckCryptClass(pSettings)) {
+                        pSettings = pSettings.DeepCopyUsingXml();
+                        foreach (var property in typeof(T).GetProperties())
+                            EncryptProperty(property, pSettings);
+                    }
                     // Backup order matters: the current file is copied to .bak before being
                     // overwritten. For settings.xml this gives settings.bak and settings.txt
                     // beside it.
@@ -95,7 +101,7 @@ namespace EvveVia.Configurations {
                         else if (!createNew)
                             throw new Exception(fileName + "파일이 존재 하지 않습니다.");
                     }
-                    XmlSerializer xmlserializer = XmlSerializer.FromTypes(new[] { typeof(T) })[0];
+                    XmlSerializer xmlserializer = new XmlSerializer(typeof(T));
                     T obj;
                     StreamReader sreader = null;
                     try {
@@ -103,6 +109,9 @@ namespace EvveVia.Configurations {
                             obj = (T)xmlserializer.Deserialize(sreader);
                     }
                     finally { if (sreader != null) sreader.Close(); }
+                    if (CheckCryptClass(obj))
+                        foreach (var property in typeof(T).GetProperties())
+                            DecryptProperty(property, obj);
                     (obj as XmlBaseSettings<T>)?.InitializeClassOrCollection();
                     return obj;
                 }

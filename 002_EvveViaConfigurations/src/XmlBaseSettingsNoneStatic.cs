@@ -71,10 +71,15 @@ namespace EvveVia.Configurations {
                 TextWriter twriter = null;
                 XmlSerializer xmlSerializer = null;
                 try {
-                    // FromTypes builds a fresh serializer per call and the runtime does not cache
-                    // it the way the XmlSerializer(Type) constructor is cached, so frequent saves
-                    // emit new assemblies.
-                    xmlSerializer = XmlSerializer.FromTypes(new[] { typeof(T) })[0];
+                    // The XmlSerializer(Type) constructor reuses the serializer the runtime caches
+                    // per type, so frequent saves emit no new assemblies.
+                    xmlSerializer = new XmlSerializer(typeof(T));
+                    // 암호화 대상 클래스는 사본의 표시된 속성을 암호화하여 저장, 원본 개체는 평문 유지
+                    if (CheckCryptClass(pSettings)) {
+                        pSettings = pSettings.DeepCopyUsingXml();
+                        foreach (var property in typeof(T).GetProperties())
+                            EncryptProperty(property, pSettings);
+                    }
                     // StreamWriter truncates the target first; an exception during Serialize
                     // leaves a partial or empty file, which the next Load will fail to read.
                     using (twriter = new StreamWriter(fileName))
@@ -119,7 +124,7 @@ namespace EvveVia.Configurations {
                     }
                     // Reached either when the file exists or never; a missing file with createNew
                     // false throws above, which the outer catch wraps again.
-                    XmlSerializer xmlserializer = XmlSerializer.FromTypes(new[] { typeof(T) })[0];
+                    XmlSerializer xmlserializer = new XmlSerializer(typeof(T));
                     T obj;
                     StreamReader sreader = null;
                     try {
@@ -130,6 +135,9 @@ namespace EvveVia.Configurations {
                         if (sreader != null)
                             sreader.Close();
                     }
+                    if (CheckCryptClass(obj))
+                        foreach (var property in typeof(T).GetProperties())
+                            DecryptProperty(property, obj);
                     // Initialize runs after deserialization, so the override must tolerate values
                     // already filled from the file and not reset them.
                     var settings = obj as XmlBaseSettingsNoneStatic<T>;

@@ -33,6 +33,21 @@ namespace RalvaLia.Tests
             public override void InitializeClassOrCollection() { if (Name == null) Name = "기본"; }
         }
 
+        [UseCrypt(CRYPT.CRYPT)]
+        public class SecretSettings : XmlBaseSettings<SecretSettings>
+        {
+            public string User { get; set; }
+            [CryptProperty(CRYPT.CRYPT)]
+            public string Password { get; set; }
+        }
+
+        [UseCrypt(CRYPT.CRYPT)]
+        public class SecretInstanceSettings : XmlBaseSettingsNoneStatic<SecretInstanceSettings>
+        {
+            [CryptProperty(CRYPT.CRYPT)]
+            public string Password { get; set; }
+        }
+
         public class TestLogger : LoggerForInheritance<TestLogger> { }
 
         enum Fees
@@ -119,6 +134,73 @@ namespace RalvaLia.Tests
             Assert.Equal("가", SampleInstanceSettings.Load(Path.Combine(dir, "a.xml")).Name);
             Assert.Equal("기본", SampleInstanceSettings.Load(second.FilePath).Name);
             Assert.Throws<Exception>(() => new SampleInstanceSettings().Save());
+        }
+
+        [Fact]
+        public void Settings_marked_for_encryption_are_stored_encrypted_and_load_decrypted()
+        {
+            Func<string, string> encrypt = text => Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(text));
+            Func<string, string> decrypt = text => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(text));
+            SecretSettings.EncryptFunc = SecretInstanceSettings.EncryptFunc = encrypt;
+            SecretSettings.DecryptFunc = SecretInstanceSettings.DecryptFunc = decrypt;
+            var dir = NewDir();
+
+            var path = Path.Combine(dir, "secret.xml");
+            var settings = new SecretSettings { User = "관리자", Password = "암호1234" };
+            SecretSettings.Save(settings, path, true);
+            Assert.Equal("암호1234", settings.Password);
+            foreach (var file in new[] { path, Path.ChangeExtension(path, "txt") })
+            {
+                Assert.DoesNotContain("암호1234", File.ReadAllText(file));
+                Assert.Contains(encrypt("암호1234"), File.ReadAllText(file));
+                Assert.Contains("관리자", File.ReadAllText(file));
+            }
+            Assert.Equal("암호1234", SecretSettings.Load(path).Password);
+
+            var instance = SecretInstanceSettings.Load(Path.Combine(dir, "instance.xml"), true);
+            instance.Password = "비밀";
+            instance.Save();
+            Assert.DoesNotContain("비밀", File.ReadAllText(instance.FilePath));
+            Assert.Equal("비밀", SecretInstanceSettings.Load(instance.FilePath).Password);
+        }
+
+        [Fact]
+        public void Handler_may_unsubscribe_itself_while_the_event_runs()
+        {
+            var safeEvent = new EvveVia.Events.SafeEventNS<EventArgs>();
+            int calls = 0;
+            EventHandler<EventArgs> once = null;
+            once = (s, e) => { calls++; safeEvent.Event -= once; };
+            safeEvent.Event += once;
+            safeEvent.FireEvent(this, EventArgs.Empty);
+            safeEvent.FireEvent(this, EventArgs.Empty);
+            Assert.Equal(1, calls);
+        }
+
+        [Fact]
+        public void Win32_structures_and_os_architecture_as_windows_reads_them()
+        {
+            // 포인터 앞의 패딩은 프로세스 비트수에 맞춘다
+            Assert.Equal(2 * IntPtr.Size, (int)System.Runtime.InteropServices.Marshal.OffsetOf(typeof(EvveVia.Native.COPYDATASTRUCT), "lpData"));
+            Assert.Equal(IntPtr.Size, (int)System.Runtime.InteropServices.Marshal.OffsetOf(typeof(EvveVia.Native.APPBARDATA), "hWnd"));
+            Assert.Equal(IntPtr.Size == 8 ? 48 : 36, System.Runtime.InteropServices.Marshal.SizeOf(typeof(EvveVia.Native.APPBARDATA)));
+
+            // 64비트 Windows의 32비트 프로세스가 보는 환경
+            var names = new[] { "PROCESSOR_ARCHITECTURE", "PROCESSOR_ARCHITEW6432" };
+            var saved = names.Select(Environment.GetEnvironmentVariable).ToArray();
+            try
+            {
+                Environment.SetEnvironmentVariable(names[0], "x86");
+                Environment.SetEnvironmentVariable(names[1], "AMD64");
+                Assert.Equal(64, Windows.GetOSArchitecture());
+                Environment.SetEnvironmentVariable(names[1], null);
+                Assert.Equal(32, Windows.GetOSArchitecture());
+            }
+            finally
+            {
+                for (int i = 0; i < names.Length; i++)
+                    Environment.SetEnvironmentVariable(names[i], saved[i]);
+            }
         }
 
         [Fact]
@@ -240,6 +322,8 @@ namespace RalvaLia.Tests
 #pragma warning restore 618
             var rolled = new[] { 1, 2, 11 }.WithRollup(x => x / 10, g => g.Sum() * 100, -1).ToList();
             Assert.Equal(new[] { 1, 2, 300, 11, 1100, -1 }, rolled);
+            var unnamed = new[] { new SampleSettings(), new SampleSettings(), new SampleSettings { Name = "가" } };
+            Assert.Equal(2, unnamed.Distinct(new EvveVia.Extensions.GenericCompare<SampleSettings>(x => x.Name)).Count());
 
             var items = new ObservableCollection<int>(Enumerable.Range(1, 25));
             int page, pages;

@@ -48,8 +48,8 @@ namespace EvveVia
             string filter = "";
             string defaultExt = "";
             // The first extension becomes the default extension. Each extension adds a filter pair
-            // built from "*.ext", and the "All files" pair goes last. No extensions with
-            // showAllFile false give an empty filter.
+            // built from "*.ext" (a leading dot is dropped), and the "All files" pair goes last.
+            // No extensions with showAllFile false give an empty filter.
             foreach (var item in extension)
             {
                 if (!string.IsNullOrEmpty(filter))
@@ -57,10 +57,10 @@ namespace EvveVia
                 else
                     defaultExt = item;
 
-                filter += string.Format("*.{0}|*.{0};", item.ToString());
+                filter += string.Format("*.{0}|*.{0};", item.TrimStart('.'));
             }
             if (showAllFile)
-                filter += "\n|All files(*.*)|*.*;";
+                filter += (string.IsNullOrEmpty(filter) ? "" : "\n|") + "All files(*.*)|*.*;";
 
             return singleFileOpen(defaultExt, filter);
         }

@@ -13,8 +13,8 @@ namespace EvveVia
         {
             // Writes to the current user's Run key, so the program starts at that user's logon.
             // OpenSubKey returns null if the key is missing.
-            RegistryKey regkey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
-            regkey.SetValue(name, filepath);
+            using (RegistryKey regkey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true))
+                regkey.SetValue(name, filepath);
         }
 
         /// <summary>
@@ -23,9 +23,9 @@ namespace EvveVia
         /// <param name="name"></param>
         public static void RemoveStartApp(string name)
         {
-            RegistryKey regkey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
             // Passing false means a missing value is not an error.
-            regkey.DeleteValue(name, false);
+            using (RegistryKey regkey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true))
+                regkey.DeleteValue(name, false);
         }
     }
 }

@@ -25,9 +25,7 @@ namespace EvveVia
             Process.Start("napclcfg.msc");
         }
         public static void ODBC관리자(){
-            // The whole string is taken as one file name, not as a program followed by an
-            // argument.
-            Process.Start("control odbccp32.cpl");
+            Process.Start("control", "odbccp32.cpl");
         }
         public static void odbc데이터원본관리자(){
             Process.Start("odbcad32");
@@ -420,8 +418,7 @@ namespace EvveVia
             Process.Start("taskschd.msc");
         }
         public static void 작업표시줄및시작메뉴설정() {
-            // The argument is passed through exactly as written.
-            Process.Start("control", "/nameMicrosoft.TaskbarAndStartMenu");
+            Process.Start("control", "/name Microsoft.TaskbarAndStartMenu");
         }
         public static void 장치관리자() {
             Process.Start("devmgmt.msc");

@@ -21,10 +21,10 @@ namespace EvveVia
             {
                 using (ServiceController service = new ServiceController(serviceName))
                 {
-                    // Other states are not stopped first, and the code then waits for Stopped
-                    // regardless.
-                    if (service.Status.Equals(ServiceControllerStatus.Running) ||
-                        service.Status.Equals(ServiceControllerStatus.StartPending))
+                    // Every state but Stopped and StopPending (running, paused, pending) is
+                    // stopped first, so the wait for Stopped below can end.
+                    if (!service.Status.Equals(ServiceControllerStatus.Stopped) &&
+                        !service.Status.Equals(ServiceControllerStatus.StopPending))
                     {
                         service.Stop();
                     }

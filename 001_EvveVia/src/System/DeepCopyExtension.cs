@@ -35,7 +35,7 @@ namespace System
         {
             XmlSerializer xmlSerializer = null;
             MemoryStream memStream = new MemoryStream();
-            xmlSerializer = XmlSerializer.FromTypes(new Type[] { typeof(T) })[0];
+            xmlSerializer = new XmlSerializer(typeof(T));
 
             xmlSerializer.Serialize(memStream, objectToCopy);
             memStream.Position = 0;

@@ -120,7 +120,11 @@ namespace EvveVia.Events
                 // 확인을 하는 시간차이 때문이다
                 if (_handlers.TryGetValue(unsubscribeHandler, out handlerInfo))
                 {
-                    handlerInfo.Lock.EnterWriteLock();
+                    // 핸들러가 자신의 호출 중에 해지하면 이 스레드가 이미 읽기 잠금을 갖고 있으므로
+                    // 쓰기 잠금 없이 해지한다 (읽기 잠금 중 쓰기 잠금은 예외 발생)
+                    bool inOwnCall = handlerInfo.Lock.IsReadLockHeld;
+                    if (!inOwnCall)
+                        handlerInfo.Lock.EnterWriteLock();
                     try
                     {
                         // Cleared under the handler lock so a raise holding an older snapshot sees
@@ -130,7 +134,8 @@ namespace EvveVia.Events
                     }
                     finally
                     {
-                        handlerInfo.Lock.ExitWriteLock();
+                        if (!inOwnCall)
+                            handlerInfo.Lock.ExitWriteLock();
                     }
                 }
             }

@@ -21,14 +21,14 @@ namespace EvveVia.Extensions
         {
             var first = _expr.Invoke(x);
             var sec = _expr.Invoke(y);
-            if (first != null && first.Equals(sec))
+            if (object.Equals(first, sec))
                 return true;
             else
                 return false;
         }
         public int GetHashCode(T obj)
         {
-            return _expr.Invoke(obj).GetHashCode();
+            return _expr.Invoke(obj)?.GetHashCode() ?? 0;
         }
     }
 }

@@ -61,11 +61,11 @@ namespace EvveVia.Fonts
         /// <returns></returns>
         public static bool Remove(string fontpath)
         {
-            // The return value is ignored; only the last Win32 error decides success.
-            NativeMethods.RemoveFontResource(fontpath);
+            // A zero result or a non-zero last Win32 error means the font was not removed.
+            int result = NativeMethods.RemoveFontResource(fontpath);
             int err = Marshal.GetLastWin32Error();
 
-            if (err != 0)
+            if (result == 0 || err != 0)
             {
                 return false;
             }

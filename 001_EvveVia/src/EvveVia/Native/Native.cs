@@ -332,7 +332,7 @@ namespace EvveVia.Native
     /// This is passed with WM_COPYDATA. cbData must give the byte length of what lpData points to,
     /// and with LPStr that is the ANSI string length plus its terminator.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto, Pack = 1)]
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
     public struct COPYDATASTRUCT
     {
         /// <summary>
@@ -392,7 +392,7 @@ namespace EvveVia.Native
     /// <summary>
     /// Contains information that the system needs to display notifications for app desktop toolbars.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Auto)]
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
     public struct APPBARDATA
     {
         /// <summary>

@@ -15,7 +15,7 @@ namespace EvveVia.SystemEnvironment
         /// <summary>
         /// 인터넷으로 시간으로 오늘이 시간을 가져옵니다.
         /// </summary>
-        public void GetInternetTime()
+        public DateTime GetInternetTime()
         {
             // NIST 시간 서버 (국립 표준 기술 연구소(NIST)는 고정밀 시간 코드 방송을 제공합니다.)
             var client = new TcpClient("time.nist.gov", 13);
@@ -30,7 +30,7 @@ namespace EvveVia.SystemEnvironment
                 var utcDateTimeString = response.Substring(7, 17);
 
                 // 결과를 파싱..
-                DateTime.ParseExact(utcDateTimeString, "yy-MM-dd HH:mm:ss",
+                return DateTime.ParseExact(utcDateTimeString, "yy-MM-dd HH:mm:ss",
                             CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal);
             }
         }

@@ -15,7 +15,9 @@ namespace EvveVia.SystemEnvironment
             int coreCount = 0;
 
             // NumberOfCores is per socket, so the cores of all processors are summed.
-            foreach (var item in new System.Management.ManagementObjectSearcher("Select * from Win32_Processor").Get())
+            using (var searcher = new System.Management.ManagementObjectSearcher("Select * from Win32_Processor"))
+            using (var results = searcher.Get())
+            foreach (var item in results)
             {
                 coreCount += int.Parse(item["NumberOfCores"].ToString());
             }

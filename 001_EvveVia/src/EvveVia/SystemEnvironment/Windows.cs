@@ -19,12 +19,12 @@ namespace EvveVia.SystemEnvironment
         }
 
         /// <summary>
-        /// Reports the process view: a 32-bit process on 64-bit Windows also sees "x86" here unless
-        /// PROCESSOR_ARCHITEW6432 is read.
+        /// Reports the operating system: a 32-bit process on 64-bit Windows sees "x86" in
+        /// PROCESSOR_ARCHITECTURE, so PROCESSOR_ARCHITEW6432, set only there, is read first.
         /// </summary>
         public static int GetOSArchitecture()
         {
-            string pa = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE");
+            string pa = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432") ?? Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE");
             return ((String.IsNullOrEmpty(pa) || String.Compare(pa, 0, "x86", 0, 3, true) == 0) ? 32 : 64);
         }
 
@@ -96,9 +96,13 @@ namespace EvveVia.SystemEnvironment
         public static string WindowsProductName()
         {
                 // First throws if WMI returns no operating system object.
-                var name = (from x in new System.Management.ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem").Get().OfType<ManagementObject>()
-                            select x.GetPropertyValue("Caption")).First();
-                            return name != null ? name.ToString() : "Unknown";
+                using (var searcher = new System.Management.ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem"))
+                using (var results = searcher.Get())
+                {
+                    var name = (from x in results.OfType<ManagementObject>()
+                                select x.GetPropertyValue("Caption")).First();
+                    return name != null ? name.ToString() : "Unknown";
+                }
         }
 
         /// <returns>.NET Framework Version</returns>
