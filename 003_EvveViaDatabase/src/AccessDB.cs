@@ -40,6 +40,16 @@ namespace EvveVia.Database
             }
             catalog.Create(connStr);
 
+            // Closing the catalog's connection and clearing it releases the open handle on the new
+            // file so it can be opened again right away, and before a missing file throws below.
+            var connection = catalog.ActiveConnection as ADODB.Connection;
+            if (connection != null)
+            {
+                connection.Close();
+            }
+
+            catalog.ActiveConnection = null;
+
             // The file may appear on disk shortly after Create returns, so this polls up to eleven
             // times with 100 ms waits, about one second, before giving up.
             for (var i = 0; i <= 10; ++i)
@@ -57,16 +67,6 @@ namespace EvveVia.Database
                     Thread.Sleep(100);
                 }
             }
-
-            // Closing the catalog's connection and clearing it releases the open handle on the new
-            // file so it can be opened again right away.
-            var connection = catalog.ActiveConnection as ADODB.Connection;
-            if (connection != null)
-            {
-                connection.Close();
-            }
-
-            catalog.ActiveConnection = null;
 
             catalog = null;
         }
@@ -179,7 +179,7 @@ namespace EvveVia.Database
         /// Dispose runs even when conn is null, so Close must only be called after a successful
         /// constructor.
         /// </summary>
-        public void Close()
+        public virtual void Close()
         {
             if (conn != null)
             {
@@ -233,6 +233,8 @@ namespace EvveVia.Database
 
             ds = new DataSet();
 
+            // 다시 호출되면 이전 연결을 해제
+            conn?.Dispose();
             conn = new OleDbConnection(connStr);
 
             adapter = new OleDbDataAdapter("Select * from " + tablename, conn);
@@ -252,14 +254,23 @@ namespace EvveVia.Database
             EventCaller.Invoke(null, new OnWorkEventArgs(currentrow, totalrow), OnUpdateRow);
         }
 
+        /// <summary>
+        /// Releases the adapter's connection as well as the base connection.
+        /// </summary>
+        public override void Close()
+        {
+            conn?.Dispose();
+            base.Close();
+        }
+
         public DataRow NewRow()
         {
             return table.NewRow();
         }
 
         /// <summary>
-        /// Each added row increases the total announced by the next InsertData; the count is never
-        /// reset here.
+        /// Each added row increases the total announced by the next InsertData; a successful
+        /// InsertData starts the count again.
         /// </summary>
         public void AddRow(DataRow row)
         {
@@ -283,6 +294,7 @@ namespace EvveVia.Database
                 insertcommand.Connection = conn;
                 adapter.InsertCommand = insertcommand;
                 adapter.Update(ds, TableName);
+                totalrow = 0;
 
                 EventCaller.Invoke(null, OnEndUpdateRow);
             }

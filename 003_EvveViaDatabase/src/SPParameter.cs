@@ -98,7 +98,7 @@ namespace EvveVia.Database
             }
             set
             {
-                Parameter.Value = value;
+                Parameter.Value = value ?? DBNull.Value;
             }
         }
 
@@ -150,7 +150,8 @@ namespace EvveVia.Database
                 Parameter = new SqlParameter(this.Name, this.Type, this.Size.Value);
             }
             this.Parameter.Direction = this.Direction;
-            this.Parameter.Value = value;
+            // null은 DB의 NULL로 전달 (null 값인 파라미터는 SqlClient가 보내지 않음)
+            this.Parameter.Value = value ?? DBNull.Value;
         }
 
         /// <summary>

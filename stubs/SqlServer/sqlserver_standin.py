@@ -9,10 +9,11 @@ receives runs on one SQLite database (file or :memory:). DATETIME parameters arr
 SQLite compares in order ('2024-03-01 09:30:00.000'); such text goes back to a DATETIME output.
 
 Stored procedures come from a folder: <name>.sql is procedure <name>, statements separated by ';'.
-Parameters are bound by name (@name). A SELECT whose columns are all named after parameters
-(SELECT 1 AS [@count]) sets those output parameters; RETURN <expr> sets the return value; any other
-statement that yields rows is a result set. A result whose single column is named XML_... goes out
-as ntext, as SQL Server sends FOR XML results.
+Parameters are bound by name (@name); a procedure has no parameter defaults, so one sent as DEFAULT
+(SqlClient's form for a null value) is not supplied and fails the call, as on SQL Server. A SELECT
+whose columns are all named after parameters (SELECT 1 AS [@count]) sets those output parameters;
+RETURN <expr> sets the return value; any other statement that yields rows is a result set. A result
+whose single column is named XML_... goes out as ntext, as SQL Server sends FOR XML results.
 
 Usage: sqlserver_standin.py --port 14330 --user sa --password <password> --procedures <folder> [--database <file>]
 """
@@ -227,6 +228,8 @@ class Session:
             status, pos = data[pos], pos + 1
             type_info, pos = read_type_info(data, pos)
             value, pos = read_value(type_info, data, pos)
+            if status & 0x02 and name != SP_EXECUTESQL:        # sent as DEFAULT (a null value): procedures here have no defaults
+                return error(201, "Procedure or function '%s' expects parameter '%s', which was not supplied." % (name, pname)) + done(0xFE, 0x02)
             params.append([pname, bool(status & 0x01), type_info, value])
 
         if name == SP_EXECUTESQL:                       # @stmt, @params (declarations), then the values

@@ -92,6 +92,17 @@ namespace RalvaLia.Tests
             Assert.Equal(1, ended);
             var saved = set.SelectQuery("select * from Card order by Amount");
             Assert.Equal(new[] { 100.0, 250.5, 300.0 }, saved.Rows.Cast<DataRow>().Select(r => (double)r["Amount"]));
+
+            // 두 번째 입력은 새로 추가한 행만 알린다
+            rows.Clear();
+            var more = set.NewRow();
+            more["Name"] = "카드400";
+            more["Amount"] = 400.0;
+            set.AddRow(more);
+            set.InsertData(insert);
+            Assert.Equal(1, announced);
+            Assert.Equal(new[] { "1/1" }, rows);
+            Assert.Equal(4, set.SelectQuery("select * from Card").Rows.Count);
             set.Close();
         }
 

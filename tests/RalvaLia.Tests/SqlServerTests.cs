@@ -66,6 +66,9 @@ namespace RalvaLia.Tests
             using (var client = new DBClient(server.ConnectionString))
             {
                 Assert.Equal(4, client.ExecSp("AddFee", new SPParameter("Name", "가족관계", SqlDbType.NVarChar), new SPParameter("Amount", 1000, SqlDbType.Int)));
+                // 비어 있는 값은 DB의 NULL로 전달된다
+                Assert.Equal(5, client.ExecSp("AddFee", new SPParameter("Name", null, SqlDbType.NVarChar), new SPParameter("Amount", 0, SqlDbType.Int)));
+                Assert.Equal(DBNull.Value, client.ExecQueryToDataTable("SELECT Name FROM Fee WHERE Amount = 0").Rows[0]["Name"]);
 
                 var count = new SPParameter("Count", SqlDbType.Int);
                 var lastName = new SPParameter("LastName", SqlDbType.NVarChar, 50);
