@@ -101,6 +101,14 @@ namespace RalvaLia.Tests
             Assert.Equal(new byte[] { 0x41, 0x42 }, packets[0].DATA);
             Assert.Equal(0x6E, packets[1].CMD);
             Assert.Empty(packets[1].DATA);
+
+            // 명령만 있는 패킷(길이 1)도 다음 패킷과 구분된다
+            var sd50 = new EvveVia.Devices.AutoStamper.DefAT50.SD50PPacket();
+            var frames = new List<byte[]>();
+            sd50.OnPacketReceived += (s, e) => frames.Add(e.Data);
+            foreach (var b in EvveVia.Devices.AutoStamper.DefAT50.SD50PPacket.GenPacket(0x6E).Concat(EvveVia.Devices.AutoStamper.DefAT50.SD50PPacket.GenPacket(0x60, 0x41)))
+                sd50.UpdateRecivedDat(b);
+            Assert.Equal(new[] { new byte[] { 0x6E }, new byte[] { 0x60, 0x41 } }, frames);
         }
     }
 }

@@ -8,6 +8,7 @@ using RalvaLia.Excel;
 using RalvaLia.Model;
 using RalvaLia.ViewModel;
 using Xunit;
+using IssueRecord = RalvaLia.Model.IssueRecord;
 
 namespace RalvaLia.Tests
 {

@@ -84,9 +84,9 @@ namespace EvveVia.Devices.AutoStamper.DefAT50
                     }
                     break;
                 case SD50PPacket.PacketState.LEN:
-                    // Lengths above 251 are rejected. The frame is reset so the next byte is
-                    // checked as STX.
-                    if (dat > 251)
+                    // Lengths of 0 (no command) and above 251 are rejected. The frame is reset so the
+                    // next byte is checked as STX.
+                    if (dat == 0 || dat > 251)
                     {
                         this._OnDataError.FireEvent(this, new DataErrorEventArgs("Data 길이 에러", dat, this.recvDat.ToArray()));
                         this.curState = SD50PPacket.PacketState.STX;
@@ -103,10 +103,9 @@ namespace EvveVia.Devices.AutoStamper.DefAT50
                 case SD50PPacket.PacketState.CMD_ID:
                     this.checkSum ^= dat;
                     this.recvDat.Add(dat);
-                    this.curState++;
+                    // A length byte of 1 is the command alone, so the checksum follows directly.
+                    this.curState = this.dataLen == 1 ? SD50PPacket.PacketState.CHECK_SUM : SD50PPacket.PacketState.DAT;
                     break;
-                // A length byte of 0 or 1 still passes through this state once, so at least one
-                // data byte is consumed.
                 case SD50PPacket.PacketState.DAT:
                     this.recvDat.Add(dat);
                     this.checkSum ^= dat;
