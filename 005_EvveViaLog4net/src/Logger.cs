@@ -52,7 +52,7 @@ namespace EvveVia.Log4net
 			// Thread id and level share one tab separator, which is only added when at least one
 			// of them is present, so columns stay aligned either way.
 			layout.ConversionPattern = "%date{HH:mm:ss.fff}%property{tab}"
-				+ (includeThreadId ? "%[%t]" : "")
+				+ (includeThreadId ? "[%t]" : "")
 				+ (includeLevel? "[%p]": "")
 				+ (includeThreadId || includeLevel ? "%property{tab}" : "")
 				+ "%m%n"
