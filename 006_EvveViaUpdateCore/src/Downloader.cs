@@ -586,7 +586,15 @@ namespace EvveVia.UpdateCore
                     DeleteFile(originalFile);
                 }
 
-                File.Move(backupFile, originalFile);
+                // 하나가 복원되지 않아도 나머지 백업은 복원한다
+                try
+                {
+                    File.Move(backupFile, originalFile);
+                }
+                catch (Exception ex)
+                {
+                    LoggerForInheritance<Logger>.Log(ex, true);
+                }
             }
         }
                 

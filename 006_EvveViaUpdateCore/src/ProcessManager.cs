@@ -9,14 +9,14 @@ namespace EvveVia.UpdateCore
 public static class ProcessManager
 {
     /// <summary>
-    /// Polls until no process with the updater's name remains; a process still open after the wait
-    /// is force-closed.
+    /// Polls until no process with this name remains; a process still open after the wait is
+    /// force-closed.
     /// </summary>
     public static void WaitAppClosedOrKill(string exeName, int timeout = 30000)
     {
-        if (WaitAppClosed("QuadetraUpdater.exe", 30000))
+        if (WaitAppClosed(exeName, timeout))
             return;
-        Kill("QuadetraUpdater.exe");
+        Kill(exeName);
     }
     
     /// <summary>

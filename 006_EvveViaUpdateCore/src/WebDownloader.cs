@@ -161,7 +161,7 @@ namespace EvveVia.UpdateCore
                 //사용자 계정 추가
                 webClient.Credentials = new NetworkCredential(server.UserName, server.UserPassword);
 
-                webClient.UploadFileCompleted += new UploadFileCompletedEventHandler(UploadCompleted);
+                webClient.UploadProgressChanged += new UploadProgressChangedEventHandler(webClient_UploadProgressChanged);
                 webClient.UploadStringCompleted += new UploadStringCompletedEventHandler(webClient_UploadStringCompleted);
                 var checker = new CompleteChecker(webClient);
 
@@ -227,12 +227,13 @@ namespace EvveVia.UpdateCore
         }
 
         /// <summary>
-        /// Blocks the calling thread until the download finishes. Exceptions from the task surface
-        /// wrapped in an AggregateException.
+        /// Blocks the calling thread until the download finishes. The download runs on a pool
+        /// thread, so its events and continuation need no synchronization context of the blocked
+        /// caller (a UI thread). Exceptions from the task surface wrapped in an AggregateException.
         /// </summary>
         public bool DownLoad(string serverPath, string localPath, DownloadProgressChangedEventHandler progressevent = null)
         {
-            var task = DownLoadAsync(serverPath, localPath, progressevent);
+            var task = Task.Run(() => DownLoadAsync(serverPath, localPath, progressevent));
             task.Wait();
 
             return task.Result;

@@ -80,6 +80,12 @@ namespace RalvaLia.Tests
             Assert.NotEqual(data.Hash, changed.Hash);
         }
 
+        /// <summary>The context of a UI thread that is blocked in a call: nothing posted to it runs.</summary>
+        sealed class BlockedThreadContext : System.Threading.SynchronizationContext
+        {
+            public override void Post(System.Threading.SendOrPostCallback d, object state) { }
+        }
+
         [Fact]
         public void Downloader_updates_the_client_and_stages_lazy_files_then_the_installer_installs_them()
         {
@@ -97,7 +103,17 @@ namespace RalvaLia.Tests
                 var maps = downloader.DownloadMap();
                 Assert.Equal(new[] { "App", "Setup" }, maps.Keys.OrderBy(k => k));
 
-                downloader.DownloadAndExtractFiles(maps["App"]);
+                // 화면 스레드에서처럼: 호출한 스레드가 막혀 있는 동안 그 컨텍스트로 보낸 일은 실행되지 않는다
+                Exception error = null;
+                var uiThread = new System.Threading.Thread(() =>
+                {
+                    System.Threading.SynchronizationContext.SetSynchronizationContext(new BlockedThreadContext());
+                    try { downloader.DownloadAndExtractFiles(maps["App"]); }
+                    catch (Exception e) { error = e; }
+                }) { IsBackground = true };
+                uiThread.Start();
+                Assert.True(uiThread.Join(30000));
+                Assert.Null(error);
                 Assert.Equal(1, fetched.Last());
                 Assert.Equal("data 1", File.ReadAllText(Path.Combine(dist.Client, "sub", "data.txt")));
                 Assert.Equal("<mine/>", File.ReadAllText(Path.Combine(dist.Client, "settings.xml")));
@@ -200,7 +216,7 @@ namespace RalvaLia.Tests
             Assert.False(ProcessManager.ExcuteAp(program));
             Assert.True(ProcessManager.CheckAppExcute(CoreTests.NewDir(), "rvwaiter.exe"));
             Assert.False(ProcessManager.WaitAppClosed("rvwaiter", 500));
-            ProcessManager.Kill("rvwaiter.exe");
+            ProcessManager.WaitAppClosedOrKill("rvwaiter.exe", 500);
             Assert.True(ProcessManager.WaitAppClosed("rvwaiter", 500));
             Assert.False(ProcessManager.CheckAppExcute(dir, "rvwaiter"));
         }
