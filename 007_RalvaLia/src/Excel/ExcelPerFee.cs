@@ -19,28 +19,36 @@ namespace RalvaLia.Excel
 			var excel = new ExcelPerFee();
 			excel.Create();
 
-			var row = 1;
-			row = excel.AddTitle(row);
-			row = excel.AddDeptInfo("부서명 : " + setting.DeptName ?? "", row);
-			row = excel.AddDeptInfo("담당자 : " + setting.OfficerName ?? "", row);
-			row = excel.AddDeptInfo("기기번호 : " + setting.MachineId ?? "", row);
-			row = excel.AddDeptInfo("발급일자 : " + record.IssueDate.ToString("yyyy년MM월dd일(ddd)"), row);
-			row = excel.AddDeptInfo("기기시간 : " + record.ImportDateTime.ToString("yyyy년MM월dd일(ddd) HH시mm분ss초"), row);
+			try
+			{
+				var row = 1;
+				row = excel.AddTitle(row);
+				row = excel.AddDeptInfo("부서명 : " + setting.DeptName ?? "", row);
+				row = excel.AddDeptInfo("담당자 : " + setting.OfficerName ?? "", row);
+				row = excel.AddDeptInfo("기기번호 : " + setting.MachineId ?? "", row);
+				row = excel.AddDeptInfo("발급일자 : " + record.IssueDate.ToString("yyyy년MM월dd일(ddd)"), row);
+				row = excel.AddDeptInfo("기기시간 : " + record.ImportDateTime.ToString("yyyy년MM월dd일(ddd) HH시mm분ss초"), row);
 
-			// 전일연계
-			row = excel.AddPrevAnnually(record.Summary.PrevAnnuallyFee, row + 1);
-			row = excel.AddHeader(row);
-			row = excel.AddIssueList(actualRecord, row);
-			row = excel.AddSummary(record.Summary, row);
-			if(setting.UsingCardAmount)
-				row = excel.AddCardData(record.Card, row);
-			// When card data is off, the print time goes directly below the yearly row with no
-			// gap.
-			excel.AddPrintTime(row);
+				// 전일연계
+				row = excel.AddPrevAnnually(record.Summary.PrevAnnuallyFee, row + 1);
+				row = excel.AddHeader(row);
+				row = excel.AddIssueList(actualRecord, row);
+				row = excel.AddSummary(record.Summary, row);
+				if(setting.UsingCardAmount)
+					row = excel.AddCardData(record.Card, row);
+				// When card data is off, the print time goes directly below the yearly row with no
+				// gap.
+				excel.AddPrintTime(row);
 
-			// The workbook is saved before Close is called.
-			excel.Save(excelPath);
-			excel.Close();
+				// The workbook is saved before Close is called.
+				excel.Save(excelPath);
+			}
+			finally
+			{
+				// Close runs even when a step or the save throws, so the program and its objects
+				// are released.
+				excel.Close();
+			}
 		}
 
 		public int AddTitle(int row)

@@ -23,35 +23,43 @@ namespace RalvaLia.Excel
 
             excel.Create();
 
-            int row = 1;
-
-            row = excel.AddTitle(row);
-            row = excel.AddDeptInfo("부서명 : " + setting.DeptName ?? "", row);
-            row = excel.AddDeptInfo("담당자 : " + setting.OfficerName ?? "", row);
-            row = excel.AddDeptInfo("기기번호 : " + setting.MachineId ?? "", row);
-            row = excel.AddDeptInfo("발급일자 : " + record.IssueDate.ToString("yyyy년MM월dd일(ddd)"), row);
-            row = excel.AddDeptInfo("기기시간 : " + record.ImportDateTime.ToString("yyyy년MM월dd일(ddd) HH시mm분ss초"), row);
-
-            // The +1 leaves one blank row between the department block and the previous yearly
-            // total.
-            row = excel.AddPrevAnnually(record.Summary.PrevAnnuallyFee, row + 1);
-
-            row = excel.AddHeader(row);
-            row = excel.AddIssueList(actualRecord, row);
-            row = excel.AddSummary(record.Summary, row);
-
-            if (setting.UsingCardAmount)
+            try
             {
-                // The payment breakdown is written only when the setting turns it on. Otherwise
-                // the print time goes directly under the summary.
-                row = excel.AddCardData(record.Card, row);
+                int row = 1;
+
+                row = excel.AddTitle(row);
+                row = excel.AddDeptInfo("부서명 : " + setting.DeptName ?? "", row);
+                row = excel.AddDeptInfo("담당자 : " + setting.OfficerName ?? "", row);
+                row = excel.AddDeptInfo("기기번호 : " + setting.MachineId ?? "", row);
+                row = excel.AddDeptInfo("발급일자 : " + record.IssueDate.ToString("yyyy년MM월dd일(ddd)"), row);
+                row = excel.AddDeptInfo("기기시간 : " + record.ImportDateTime.ToString("yyyy년MM월dd일(ddd) HH시mm분ss초"), row);
+
+                // The +1 leaves one blank row between the department block and the previous yearly
+                // total.
+                row = excel.AddPrevAnnually(record.Summary.PrevAnnuallyFee, row + 1);
+
+                row = excel.AddHeader(row);
+                row = excel.AddIssueList(actualRecord, row);
+                row = excel.AddSummary(record.Summary, row);
+
+                if (setting.UsingCardAmount)
+                {
+                    // The payment breakdown is written only when the setting turns it on. Otherwise
+                    // the print time goes directly under the summary.
+                    row = excel.AddCardData(record.Card, row);
+                }
+
+                excel.AddPrintTime(row);
+
+                // The workbook is saved before it is closed.
+                excel.Save(excelPath);
             }
-
-            excel.AddPrintTime(row);
-
-            // The workbook is saved before it is closed.
-            excel.Save(excelPath);
-            excel.Close();
+            finally
+            {
+                // Close runs even when a step or the save throws, so the program and its objects
+                // are released.
+                excel.Close();
+            }
         }
 
         public int AddTitle(int row)

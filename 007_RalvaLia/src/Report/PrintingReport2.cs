@@ -83,7 +83,7 @@ namespace RalvaLia.Report
         public string CreateXpsReport(string xpsFilePath)
         {
             string path = System.IO.Path.GetDirectoryName(xpsFilePath);
-            if (!System.IO.Directory.Exists(path))
+            if (!string.IsNullOrEmpty(path) && !System.IO.Directory.Exists(path))
             {
                 System.IO.Directory.CreateDirectory(path);
             }

@@ -323,8 +323,9 @@ namespace RalvaLia.Report
         /// </summary>
         private void DrawPrevAnnually()
         {
-            int col = OnlyPerFee ? 1 : 1;
-            // The amount sits on row 0 to the right of the label and spans six columns.
+            int col = OnlyPerFee ? 1 : 2;
+            // The amount sits on row 0 to the right of the label (one column, or two with the
+            // cert-name column) and spans six columns.
             DrawKoreanAmount(Record.Summary.PrevAnnuallyFee, 0, col, HorizontalAlignment.Left, 6);
         }
 

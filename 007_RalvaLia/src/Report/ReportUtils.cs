@@ -8,8 +8,8 @@ namespace RalvaLia.Report
     {
         /// <summary>
         /// Builds all pages and always saves them as XPS, then prints from that file when the mode
-        /// asks for printing. In OnlyPrint mode a temp file under ReportPath is used, and it is
-        /// deleted afterwards if no xpsPath was given.
+        /// asks for printing. In OnlyPrint mode a temp file under ReportPath is used in place of
+        /// xpsPath, and it is deleted afterwards.
         /// </summary>
         internal static void Print(Model.Setting setting, Model.IssueRecord record, bool onlyPerFee, ReportModes reportMode, string xpsPath)
         {
@@ -55,7 +55,7 @@ namespace RalvaLia.Report
                 p.Print("AT-50 수입증지 발행 대장", filePath);
             }
 
-            if (string.IsNullOrWhiteSpace(xpsPath) && reportMode == ReportModes.OnlyPrint)
+            if (reportMode == ReportModes.OnlyPrint)
             {
                 // A failure to delete the temp file is ignored, because the print has already been
                 // sent.

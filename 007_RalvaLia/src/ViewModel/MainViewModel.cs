@@ -337,26 +337,36 @@ namespace RalvaLia.ViewModel
                     _ProcessClosingCommand = new DelegateCommand(() =>
                         {
                             IsPrinting = true;
-                            // Pushes an empty Background-priority call through the dispatcher so
-                            // the IsPrinting binding renders before the blocking insert and print
-                            // run on the UI thread.
-                            Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate { }));
+                            try
+                            {
+                                // Pushes an empty Background-priority call through the dispatcher so
+                                // the IsPrinting binding renders before the blocking insert and print
+                                // run on the UI thread.
+                                Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate { }));
 
-                            // The record is inserted before printing, so the stored closing exists
-                            // even if printing fails. Nothing here catches an exception, so
-                            // IsPrinting would stay true if either step throws.
-                            manager.InsertRecord(RecordView.Record);
-                            ReportUtils.Print(Setting, RecordView.Record, RecordView.ShowRecordPerFee, ReportModes.PrintAndCreateXpsFile, string.Empty);
+                                // The record is inserted before printing, so the stored closing exists
+                                // even if printing fails. A failure in either step is shown, and
+                                // IsPrinting is cleared in finally.
+                                manager.InsertRecord(RecordView.Record);
+                                ReportUtils.Print(Setting, RecordView.Record, RecordView.ShowRecordPerFee, ReportModes.PrintAndCreateXpsFile, string.Empty);
 
-                            MessageBox.Show("마감이 정상적으로 처리 되었습니다.", "마감 완료", MessageBoxButton.OK, MessageBoxImage.Information);
+                                MessageBox.Show("마감이 정상적으로 처리 되었습니다.", "마감 완료", MessageBoxButton.OK, MessageBoxImage.Information);
 
-                            // Called after the insert so the closing time shown is the one the
-                            // insert set on the record.
-                            RecordView.CompletedClosing();
+                                // Called after the insert so the closing time shown is the one the
+                                // insert set on the record.
+                                RecordView.CompletedClosing();
 
-                            NeedClosing = false;
-
-                            IsPrinting = false;
+                                NeedClosing = false;
+                            }
+                            catch (Exception e)
+                            {
+                                Logger.Log(e, true);
+                                MessageBox.Show(Owner, "마감 처리 중 오류 발생\r\n" + e.Message, "오류", MessageBoxButton.OK, MessageBoxImage.Error);
+                            }
+                            finally
+                            {
+                                IsPrinting = false;
+                            }
                         }
                     );
                 }
