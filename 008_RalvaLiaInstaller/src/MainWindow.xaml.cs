@@ -29,19 +29,21 @@ namespace RalvaLia.Installer
             {
                 // If the value is absent this reads the empty string, which File.Exists rejects.
                 string installedPackFile = RegistryTool.GetValue("RalvaLia", "LazeInstall", string.Empty).ToString();
+                // Nothing to install; the Loaded handler closes the window on the UI thread.
                 if (!File.Exists(installedPackFile))
                 {
-                    Close();
+                    return;
                 }
                 var filesInPackFile = XmlBaseSettings<FileInfoList>.Load(installedPackFile, false);
                 var downloader = new Downloader(Path.GetDirectoryName(installedPackFile));
                 downloader.InstallAndCopyLazeInstallFiles(filesInPackFile.Files);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // The value stays, so the next start of the program tries the install again.
+                ex.Log();
+                return;
             }
-            // This runs even when the install throws, because the catch swallows every exception,
-            // so a failed update is not retried.
             RegistryTool.SetValue("RalvaLia", "LazeInstall", string.Empty);
         }
     }
