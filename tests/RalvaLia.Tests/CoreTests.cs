@@ -67,6 +67,12 @@ namespace RalvaLia.Tests
             return root;
         }
 
+        /// <summary>Serializer assemblies the runtime has generated so far.</summary>
+        static int GeneratedSerializers()
+        {
+            return AppDomain.CurrentDomain.GetAssemblies().Count(a => a.IsDynamic && a.GetName().Name == "Microsoft.GeneratedCode");
+        }
+
         internal static string NewDir()
         {
             var dir = Path.Combine(ScratchRoot, Guid.NewGuid().ToString("N"));
@@ -111,6 +117,7 @@ namespace RalvaLia.Tests
             var settings = SampleSettings.Load(path, true);
             Assert.True(File.Exists(path));
             Assert.Equal(new[] { 1, 2 }, settings.Values);
+            var generated = GeneratedSerializers();
 
             settings.Name = "첫째";
             settings.Save();
@@ -121,6 +128,8 @@ namespace RalvaLia.Tests
             var loaded = SampleSettings.Load(path);
             Assert.Equal("둘째", loaded.Name);
             Assert.Equal(new[] { 1, 2 }, loaded.Values);
+            // 저장과 읽기를 반복해도 직렬화 어셈블리를 새로 만들지 않는다
+            Assert.Equal(generated, GeneratedSerializers());
         }
 
         [Fact]
@@ -128,11 +137,13 @@ namespace RalvaLia.Tests
         {
             var dir = NewDir();
             var first = SampleInstanceSettings.Load(Path.Combine(dir, "a.xml"), true);
+            var generated = GeneratedSerializers();
             var second = SampleInstanceSettings.Load(Path.Combine(dir, "b.xml"), true);
             first.Name = "가";
             first.Save();
             Assert.Equal("가", SampleInstanceSettings.Load(Path.Combine(dir, "a.xml")).Name);
             Assert.Equal("기본", SampleInstanceSettings.Load(second.FilePath).Name);
+            Assert.Equal(generated, GeneratedSerializers());
             Assert.Throws<Exception>(() => new SampleInstanceSettings().Save());
         }
 
@@ -311,6 +322,9 @@ namespace RalvaLia.Tests
         {
             var settings = new SampleSettings { Name = "원본", Values = new List<int> { 3 } };
             var copy = settings.DeepCopyUsingXml();
+            var generated = GeneratedSerializers();
+            Assert.Equal("원본", settings.DeepCopyUsingXml().Name);
+            Assert.Equal(generated, GeneratedSerializers());
             copy.Values.Add(4);
             Assert.Equal("원본", copy.Name);
             Assert.Equal(new[] { 3 }, settings.Values);
