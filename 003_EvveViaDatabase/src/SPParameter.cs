@@ -150,7 +150,7 @@ namespace EvveVia.Database
                 Parameter = new SqlParameter(this.Name, this.Type, this.Size.Value);
             }
             this.Parameter.Direction = this.Direction;
-            // null은 DB의 NULL로 전달 (null 값인 파라미터는 SqlClient가 보내지 않음)
+            // null은 DBNull로 바꾸어 DB의 NULL로 전달 (null 그대로면 SqlClient가 값 없이 DEFAULT로 보냄)
             this.Parameter.Value = value ?? DBNull.Value;
         }
 
