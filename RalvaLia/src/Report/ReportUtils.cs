@@ -39,7 +39,7 @@ namespace RalvaLia.Report
                 filePath = System.IO.Path.Combine(Model.FilePathDefines.ReportPath, string.Format("Temp{0}", DateTime.Now.ToString("yyyyMMddHHmmss")));
             }
             var fixedDoc = GetReport(setting, record, onlyPerFee, printTime);
-            PrintingReport2 p = new PrintingReport2();
+            PrintingReport p = new PrintingReport();
             p.CreateDocument();
             foreach (var doc in fixedDoc)
             {

@@ -12,7 +12,7 @@ namespace RalvaLia.Report
     /// Collects page visuals into a FixedDocument, writes it to an XPS file and prints that file.
     /// The PrintDialog is never shown, and its PrintQueue is the default queue.
     /// </summary>
-    class PrintingReport2
+    class PrintingReport
     {
         System.Windows.Controls.PrintDialog pd = new System.Windows.Controls.PrintDialog();
 
