@@ -26,7 +26,7 @@ namespace RalvaLia.Tests
         static RecordManager FreshDatabase()
         {
             foreach (var year in Database.GetMdbFileYears())
-                File.Delete(Database.GetMbdPath(year));
+                File.Delete(Database.GetMdbPath(year));
             return new RecordManager();
         }
 
@@ -100,7 +100,7 @@ namespace RalvaLia.Tests
                 manager.GetRecords(new DateTime(2024, 3, 5)).Select(r => r.ImportDateTime));
 
             Assert.Throws<Exception>(() => manager.GetLastRecord(new DateTime(2024, 3, 7)));
-            var empty = manager.CreateEmpyRecord(new DateTime(2024, 3, 7));
+            var empty = manager.CreateEmptyRecord(new DateTime(2024, 3, 7));
             Assert.Empty(empty.Record);
             Assert.Null(empty.CreateDateTime);
             Assert.Equal("20240307", empty.Summary.IssueDate);

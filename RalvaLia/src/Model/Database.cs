@@ -18,7 +18,7 @@ namespace RalvaLia.Model
         /// <summary>
         /// One file per year, e.g. year 2023 gives DataPath\RalvaLia_2023.MDB.
         /// </summary>
-        public static string GetMbdPath(int year)
+        public static string GetMdbPath(int year)
         {
             return Path.Combine(BasePath, string.Format("RalvaLia_{0}.MDB", year.ToString()));
         }
@@ -74,13 +74,13 @@ namespace RalvaLia.Model
 
         public static bool ExistsDatabase(int year)
         {
-            var path = GetMbdPath(year);
+            var path = GetMdbPath(year);
             return File.Exists(path);
         }
 
         public static AccessDB OpenDatabase(int year, bool createNew)
         {
-            var path = GetMbdPath(year);
+            var path = GetMdbPath(year);
             return OpenDatabase(path, createNew);
         }
 

@@ -1,4 +1,3 @@
-using EvveVia.Devices;
 using EvveVia.Devices.AutoStamper.AT50;
 using System;
 using System.Collections.Generic;
@@ -48,7 +47,7 @@ namespace RalvaLia.Model
                 db.Close();
             }
         }
-        public IssueRecord CreateEmpyRecord(DateTime date)
+        public IssueRecord CreateEmptyRecord(DateTime date)
         {
             return IssueRecord.Empty(date);
         }
@@ -92,7 +91,7 @@ namespace RalvaLia.Model
             }
             finally
             {
-                ((SimpleSerialPort)AT50).Close();
+                AT50.Close();
             }
         }
         public IssueRecord GetDeviceRecord(int recordIndex, DateTime importDateTime)
@@ -109,7 +108,7 @@ namespace RalvaLia.Model
             }
             finally
             {
-                ((SimpleSerialPort)AT50).Close();
+                AT50.Close();
             }
         }
     }

@@ -88,7 +88,7 @@ namespace RalvaLia.Report
             CanDrawRecordCountWithSummary = CanDrawRecordCountWithFull - 3;
 
             int count = record.Record.Count() - recordStartIndex;
-            #region 총실적 마지막 행인지 채크
+            #region 총실적 마지막 행인지 체크
             if (count <= CanDrawRecordCountWithSummary)
             {
                 //총실적을 나타내야 하는 경우
@@ -127,13 +127,13 @@ namespace RalvaLia.Report
 
             if (nextRecordIndex == -1 && drawTotal) //다음 레코드가 없을때.
             {
-                HideTotal(Visibility.Visible);
+                SetTotalVisibility(Visibility.Visible);
                 DrawTotal();
                 DrawCardAmount();
             }
             else
             {
-                HideTotal(Visibility.Hidden);
+                SetTotalVisibility(Visibility.Hidden);
             }
         }
 
@@ -251,7 +251,7 @@ namespace RalvaLia.Report
         /// Names are matched case-insensitively, so any element meant to show only with the totals
         /// must have "DSum" in its name. Elements added in code get no name and are never toggled.
         /// </summary>
-        private void HideTotal(Visibility visible)
+        private void SetTotalVisibility(Visibility visibility)
         {
             FrameworkElement tb;
             foreach (var control in ContentParent.Children)
@@ -259,7 +259,7 @@ namespace RalvaLia.Report
                 tb = control as FrameworkElement;
                 if (tb != null && tb.Name.ToUpper().Contains("DSUM"))
                 {
-                    tb.Visibility = visible;
+                    tb.Visibility = visibility;
                 }
             }
         }

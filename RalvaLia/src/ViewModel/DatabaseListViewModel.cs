@@ -93,7 +93,7 @@ namespace RalvaLia.ViewModel
                                 // Declining returns before OnRecordSelected, so SelectedRecord
                                 // keeps its previous value.
                                 if (result != MessageBoxResult.Yes) { return; }
-                                this.SelectedRecord = this.manager.CreateEmpyRecord(item.IssueDate);
+                                this.SelectedRecord = this.manager.CreateEmptyRecord(item.IssueDate);
                             }
 
                             // Raised only after SelectedRecord has been set by one of the two
@@ -133,7 +133,7 @@ namespace RalvaLia.ViewModel
                     // "전체" exists only in the available-dates list. When it was selected, the
                     // current month is used instead, e.g. March gives "3월".
                     if (selectedMonth != "전체") { this.SelectedMonth = selectedMonth; }
-                    else { this.SelectedMonth = this.SelectedMonth = string.Format("{0:d}월", System.DateTime.Now.Month); ; }
+                    else { this.SelectedMonth = string.Format("{0:d}월", System.DateTime.Now.Month); }
                 }
             }
         }
@@ -315,17 +315,17 @@ namespace RalvaLia.ViewModel
                         var date = System.DateTime.ParseExact(s, "yyyyMMdd", null);
                         // SingleOrDefault throws if two items share a date. The catch then leaves
                         // Record partly filled.
-                        var db = this.dateItems.SingleOrDefault(item => item.IssueDate.Date.Equals(date.Date));
+                        var dateItem = this.dateItems.SingleOrDefault(item => item.IssueDate.Date.Equals(date.Date));
 
-                        if (db == null)
+                        if (dateItem == null)
                         {
                             // Placeholder for a day with no record. Only IssueDateString is set on
                             // it.
-                            db = new RecordDateItem();
-                            db.IssueDateString = date.ToString("yyyyMMdd");
+                            dateItem = new RecordDateItem();
+                            dateItem.IssueDateString = date.ToString("yyyyMMdd");
                         }
 
-                        this.Record.Add(db);
+                        this.Record.Add(dateItem);
                     }
                 }
             }

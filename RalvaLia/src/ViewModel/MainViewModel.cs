@@ -82,7 +82,7 @@ namespace RalvaLia.ViewModel
         public string MachineId { get { return Setting.MachineId; } }
         public string DeptName { get { return Setting.DeptName; } }
         public string OfficerName { get { return Setting.OfficerName; } }
-        public bool UseCardAmout { get { return Setting.UsingCardAmount; } }
+        public bool UseCardAmount { get { return Setting.UsingCardAmount; } }
         public bool IsPrinting
         {
             get { return _IsPrinting; }
@@ -103,7 +103,7 @@ namespace RalvaLia.ViewModel
 
         #endregion
 
-        #region Command Relaod
+        #region Commands
 
         public ICommand InputCardAmountCommand
         {

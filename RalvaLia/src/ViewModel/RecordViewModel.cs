@@ -19,7 +19,7 @@ namespace RalvaLia.ViewModel
         private bool _ShowRecordPerFee = GlobalShowRecordPerFee;
         public static bool GlobalShowRecordPerFee = false;
 
-        private bool RefeshList = false;
+        private bool RefreshList = false;
 
         #endregion
 
@@ -94,9 +94,9 @@ namespace RalvaLia.ViewModel
             {                
                 // One-shot flag set by DataChanged: the next read returns null and resets it, so
                 // bound grids let go of the old items before the real list is read again.
-                if (RefeshList)
+                if (RefreshList)
                 {
-                    RefeshList = false; //새로고침 완료
+                    RefreshList = false; //새로고침 완료
                     return null;
                 }
                 
@@ -162,11 +162,11 @@ namespace RalvaLia.ViewModel
             OnPropertyChanged(() => CreateDateTime);
 
             //그리드 새로고침
-            RefeshList = true;
-            // The first notification runs while RefeshList is true, so the getter clears the flag
+            RefreshList = true;
+            // The first notification runs while RefreshList is true, so the getter clears the flag
             // and returns null and the grid empties; the second then returns the rebuilt list.
             // Dropping either call leaves the grid holding stale rows.
-            OnPropertyChanged(() => RecordList); //갱신을 위한 Refesh
+            OnPropertyChanged(() => RecordList); //갱신을 위한 Refresh
             OnPropertyChanged(() => RecordList);
         }
 
