@@ -83,14 +83,14 @@ namespace RalvaLia.Excel
         /// Writes six adjacent cells in one row: with startCol 1 the columns run 1 to 6, counts and
         /// amounts alternating.
         /// </summary>
-        protected void SetCount(TableRecord count, Excel.Range range, int row = 1, int startCol = 1)
+        protected void SetCount(TableRecord record, Excel.Range range, int row = 1, int startCol = 1)
         {
-            range[row, startCol] = count.TotalCount;
-            range[row, startCol + 1] = count.TotalAmount;
-            range[row, startCol + 2] = count.DeficitCount;
-            range[row, startCol + 3] = count.DeficitAmount;
-            range[row, startCol + 4] = count.ActualCount;
-            range[row, startCol + 5] = count.ActualAmount;
+            range[row, startCol] = record.TotalCount;
+            range[row, startCol + 1] = record.TotalAmount;
+            range[row, startCol + 2] = record.DeficitCount;
+            range[row, startCol + 3] = record.DeficitAmount;
+            range[row, startCol + 4] = record.ActualCount;
+            range[row, startCol + 5] = record.ActualAmount;
         }
 
         protected Excel.Application add(Excel.Application obj)

@@ -121,7 +121,7 @@ namespace RalvaLia.Excel
 
 			cell = workSheet.Range[GetCell(row, 1), GetCell(row + 1, 7)];
 			cell.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
-			cell.Interior.ColorIndex = 6;
+			cell.Interior.ColorIndex = (int)Colors.Yellow;
 			var borders = cell.Borders;
 			borders.LineStyle = Excel.XlLineStyle.xlContinuous;
 			borders[Excel.XlBordersIndex.xlEdgeLeft].Weight = Excel.XlBorderWeight.xlMedium;
@@ -148,12 +148,12 @@ namespace RalvaLia.Excel
 
 			for(int rowIndex = 1; rowIndex <= count; rowIndex++)
 			{
-				var list = certlist.ElementAt(rowIndex - 1);
+				var item = certlist.ElementAt(rowIndex - 1);
 				// 증지금액
-				cell[rowIndex, 1] = list.FeeWithFeeType;
+				cell[rowIndex, 1] = item.FeeWithFeeType;
 				((Excel.Range)cell[rowIndex, 1]).HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
 
-				SetCount(list, cell, rowIndex, 2);
+				SetCount(item, cell, rowIndex, 2);
 			}
 
 			var borders = cell.Borders;

@@ -144,7 +144,7 @@ namespace RalvaLia.Excel
 
             cells = this.workSheet.Range[GetCell(row, 1), GetCell(row + 1, 8)];
             cells.HorizontalAlignment = Microsoft.Office.Interop.Excel.XlHAlign.xlHAlignCenter;
-            cells.Interior.ColorIndex = 6;
+            cells.Interior.ColorIndex = (int)Colors.Yellow;
 
             var borders = cells.Borders;
             borders.LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlContinuous;

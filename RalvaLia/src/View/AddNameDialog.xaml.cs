@@ -42,7 +42,6 @@ namespace RalvaLia.View
             Confirm.Click += new RoutedEventHandler(Confirm_Click);
             Cancel.Click += new RoutedEventHandler(Cancel_Click);
             this.Title = titleName + (mode == Modes.Add ? " 추가" : " 변경");
-            this.tbName.Text = string.Empty;
             this.tbName.Text = name;
             this.lbTitle.Text = titleName;
             this.AllowEmpty = allowEmpty;
