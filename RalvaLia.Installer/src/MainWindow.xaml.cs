@@ -19,23 +19,23 @@ namespace RalvaLia.Installer
         {
             // The install runs on a pool thread so the UI thread stays free; after the await,
             // Close runs back on the UI thread.
-            await Task.Run(InstallInNewThread);
+            await Task.Run(Install);
             Close();
         }
 
-        private void InstallInNewThread()
+        private void Install()
         {
             try
             {
                 // If the value is absent this reads the empty string, which File.Exists rejects.
-                string installedPackFile = RegistryTool.GetValue("RalvaLia", "LazeInstall", string.Empty).ToString();
+                string packFile = RegistryTool.GetValue("RalvaLia", "LazeInstall", string.Empty).ToString();
                 // Nothing to install; the Loaded handler closes the window on the UI thread.
-                if (!File.Exists(installedPackFile))
+                if (!File.Exists(packFile))
                 {
                     return;
                 }
-                var filesInPackFile = XmlBaseSettings<FileInfoList>.Load(installedPackFile, false);
-                var downloader = new Downloader(Path.GetDirectoryName(installedPackFile));
+                var filesInPackFile = XmlBaseSettings<FileInfoList>.Load(packFile, false);
+                var downloader = new Downloader(Path.GetDirectoryName(packFile));
                 downloader.InstallAndCopyLazeInstallFiles(filesInPackFile.Files);
             }
             catch (Exception ex)

@@ -130,12 +130,12 @@ namespace RalvaLia.Tests
                 RegistryTool.SetValue("RalvaLia", "LazeInstall", pack);
             }
 
-            // RalvaLia.Installer MainWindow.InstallInNewThread
+            // RalvaLia.Installer MainWindow.Install
             var log = Path.Combine(CoreTests.NewDir(), "msiexec.log");
             Environment.SetEnvironmentVariable("MSIEXEC_LOG", log);
-            string installedPackFile = RegistryTool.GetValue("RalvaLia", "LazeInstall", string.Empty).ToString();
-            var filesInPackFile = EvveVia.Configurations.XmlBaseSettings<FileInfoList>.Load(installedPackFile, false);
-            new Downloader(Path.GetDirectoryName(installedPackFile)).InstallAndCopyLazeInstallFiles(filesInPackFile.Files);
+            string packFile = RegistryTool.GetValue("RalvaLia", "LazeInstall", string.Empty).ToString();
+            var filesInPackFile = EvveVia.Configurations.XmlBaseSettings<FileInfoList>.Load(packFile, false);
+            new Downloader(Path.GetDirectoryName(packFile)).InstallAndCopyLazeInstallFiles(filesInPackFile.Files);
             RegistryTool.SetValue("RalvaLia", "LazeInstall", string.Empty);
 
             Assert.Contains(Path.Combine(dist.Download, "LazeInstall", "Setup", "app.msi"), File.ReadAllText(log));

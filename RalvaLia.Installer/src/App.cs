@@ -5,17 +5,12 @@ namespace RalvaLia.Installer
 {
     public class App : Application
     {
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
         public void InitializeComponent()
         {
-
-            this.StartupUri = new System.Uri("MainWindow.xaml", System.UriKind.Relative);
+            this.StartupUri = new Uri("MainWindow.xaml", UriKind.Relative);
         }
 
-        [global::System.STAThreadAttribute()]
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        [STAThread]
         public static void Main()
         {
             App app = new App();
