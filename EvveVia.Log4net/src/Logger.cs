@@ -127,7 +127,6 @@ namespace EvveVia.Log4net
 			// CodeBase is a file URI; unescaping turns "%20" back into spaces, and slashes are
 			// turned into backslashes to form a Windows path.
 			return Path.GetDirectoryName(Uri.UnescapeDataString(new Uri(Assembly.GetEntryAssembly().CodeBase).AbsolutePath)).Replace('/', '\\');
-			;
 		}
 
 		protected LoggerForInheritance()
@@ -252,7 +251,7 @@ namespace EvveVia.Log4net
 
 		public static void Log(string format, params object[] args)
 		{
-			var result = (string.Format(format, args));
+			var result = string.Format(format, args);
 			Log(result);
 		}
 
@@ -273,7 +272,7 @@ namespace EvveVia.Log4net
 				, message
 			);
 
-			LoggerForInheritance<T>.log().Debug(text);
+			log.Debug(text);
 			LoggerForInheritance<T>.DebugLog (message);
 		}
 
@@ -296,8 +295,8 @@ namespace EvveVia.Log4net
 
 			var errStr = "An exception has been occurred in " + sourceFileName + " - " + ex.Message;
 
-			LoggerForInheritance<T>.log().Error(errStr);
-			LoggerForInheritance<T>.log().Error(ex.StackTrace);
+			log.Error(errStr);
+			log.Error(ex.StackTrace);
 			LoggerForInheritance<T>.DebugLog (errStr);
 			LoggerForInheritance<T>.DebugLog (ex.StackTrace);
 
