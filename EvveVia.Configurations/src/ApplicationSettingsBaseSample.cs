@@ -5,7 +5,7 @@ namespace EvveVia.Configurations {
     // 더블 클릭해서 열어 봅니다.
     // 여기 Userscope를 만들고 만들고자 하는 설정값을 입력해 줍니다.
     // 작성을 마치고 저장하면 Settings.Designer.cs파일이 생길 것입니다.
-    // 이 파일은 자동 생성되는데 Consturctor 부분만 수정하여 싱글톤으로 사용할 수 있게 만듭니다.
+    // 이 파일은 자동 생성되는데 Constructor 부분만 수정하여 싱글톤으로 사용할 수 있게 만듭니다.
     // 명령줄(Read/Write 기준)에서 UserSettings.Default.* 으로 사용가능하게 됩니다.
     // 1. 생성된 Settings.Designer.cs 파일을 LANSARA/EvveVia/Configurations/Settings 폴더로 이동 후
     // namespace를 EvveVia.Configurations.Settings.Designer로 변경해줍니다.

@@ -50,7 +50,7 @@ namespace EvveVia.Configurations {
         /// UserSettings.Default the one live instance.
         /// </summary>
         public object GetRealObject(StreamingContext context) {
-            // Always return a the real instance when unserializing
+            // Always return the real instance when deserializing
             return UserSettings.Default;
         }
     }

@@ -137,9 +137,9 @@ namespace EvveVia.Configurations {
         /// </summary>
         private static void DecryptProperty(PropertyInfo property, T t) {
             if (property.PropertyType == typeof(string)) {
-                foreach (var atrr in property.GetCustomAttributes(true)) {
-                    if (atrr is CryptPropertyAttribute) {
-                        if ((atrr as CryptPropertyAttribute).Crypt == CRYPT.CRYPT) {
+                foreach (var attr in property.GetCustomAttributes(true)) {
+                    if (attr is CryptPropertyAttribute) {
+                        if ((attr as CryptPropertyAttribute).Crypt == CRYPT.CRYPT) {
                             var value = property.GetValue(t);
                             var strValue = value as string;
                             if (!string.IsNullOrWhiteSpace(strValue))
@@ -155,9 +155,9 @@ namespace EvveVia.Configurations {
         /// </summary>
         private static void EncryptProperty(PropertyInfo property, T t) {
             if (property.PropertyType == typeof(string)) {
-                foreach (var atrr in property.GetCustomAttributes(true)) {
-                    if (atrr is CryptPropertyAttribute) {
-                        if ((atrr as CryptPropertyAttribute).Crypt == CRYPT.CRYPT) {
+                foreach (var attr in property.GetCustomAttributes(true)) {
+                    if (attr is CryptPropertyAttribute) {
+                        if ((attr as CryptPropertyAttribute).Crypt == CRYPT.CRYPT) {
                             var value = property.GetValue(t);
                             var strValue = value as string;
                             if (!string.IsNullOrWhiteSpace(strValue))
