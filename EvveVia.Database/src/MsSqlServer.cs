@@ -10,12 +10,12 @@ namespace EvveVia.Database
         /// </summary>
         public static SqlConnection GetConnectionWinAuth()
         {
-            return new SqlConnection(string.Format(
+            return new SqlConnection(
                 "Data source=dbhost.example;" +
                 "  initial catalog=Northwind;" +
                 "  integrated security=SSPI;" +
                 "  persist security info=False;" +
-                "  Trusted_Connection=Yes"));
+                "  Trusted_Connection=Yes");
         }
 
         public static SqlConnection GetConnectionSqlAuth(string host, string catalog, string id, string pw)
