@@ -107,7 +107,7 @@ namespace RalvaLia.Tests
             var frames = new List<byte[]>();
             sd50.OnPacketReceived += (s, e) => frames.Add(e.Data);
             foreach (var b in EvveVia.Devices.AutoStamper.DefAT50.SD50PPacket.GenPacket(0x6E).Concat(EvveVia.Devices.AutoStamper.DefAT50.SD50PPacket.GenPacket(0x60, 0x41)))
-                sd50.UpdateRecivedDat(b);
+                sd50.UpdateReceivedDat(b);
             Assert.Equal(new[] { new byte[] { 0x6E }, new byte[] { 0x60, 0x41 } }, frames);
         }
     }

@@ -355,9 +355,9 @@ namespace EvveVia.Devices.AutoStamper.AT50
         /// </summary>
         private bool SendCommand(ReqCMD cmd, byte[] data, int retryCount = 3, int timeout = 0)
         {
-            List<byte> nd = new List<byte>();
-            nd.Add((byte)cmd);
-            nd.AddRange(data);
+            List<byte> commandData = new List<byte>();
+            commandData.Add((byte)cmd);
+            commandData.AddRange(data);
 
             //이번 명령 보존 경우 응답 패킷 확인
             this.lastCommand = cmd;
@@ -367,7 +367,7 @@ namespace EvveVia.Devices.AutoStamper.AT50
             {
                 // retryCount is also handed to the base class wait, so the send may be retried
                 // there as well.
-                if (this.SendDataAndWaitOne(nd.ToArray(), cmd.GetDescription(), retryCount, timeout) != WaitOneResult.Succeed)
+                if (this.SendDataAndWaitOne(commandData.ToArray(), cmd.GetDescription(), retryCount, timeout) != WaitOneResult.Succeed)
                 {
                     this.CommResult = CommResults.Timeout;
                     return false;

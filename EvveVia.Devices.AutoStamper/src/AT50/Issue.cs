@@ -91,11 +91,11 @@ namespace EvveVia.Devices.AutoStamper.AT50
             this.UnitPriceCount = record.Log_Each_Index;
             
             //실발행, 결손, 총 발행
-            this.TotalIssueCount = record.Total_IssuCount;
+            this.TotalIssueCount = record.Total_IssueCount;
             this.TotalDeficitCount = record.Total_LossCount;
             // Both fields are ushort, so the subtraction is done in int. The result is negative
             // when losses exceed issues.
-            this.TotalActualCount = record.Total_IssuCount - record.Total_LossCount;
+            this.TotalActualCount = record.Total_IssueCount - record.Total_LossCount;
 
             //실제 금액, 결손 금액, 총 발행 금액
             this.TotalDeficitAmount = record.Total_Loss_Amount;

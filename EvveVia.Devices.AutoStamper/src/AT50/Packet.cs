@@ -73,11 +73,11 @@ namespace EvveVia.Devices.AutoStamper.AT50
             // data. STX is inserted last so it stays out of the XOR.
             List<byte> packet = new List<byte>();
             //두 바이트를 역순으로 반환받아 데이터 사이즈를 계산하고 리버스 되었으므로 다시 리버스 하여 packet에 입력
-            byte[] longs = BitConverter.GetBytes((short)data.Length);
+            byte[] lengthBytes = BitConverter.GetBytes((short)data.Length);
             // BitConverter gives little-endian bytes on x86. Reversing them puts the high byte
             // first; a length of 5 becomes 00 05.
-            Array.Reverse(longs);
-            packet.AddRange(longs);
+            Array.Reverse(lengthBytes);
+            packet.AddRange(lengthBytes);
             //이미 정해진 패킷에 데이터 입력
             packet.AddRange(data);
             //BCC 제외한 데이터의 XOR 체크합

@@ -53,7 +53,7 @@ namespace EvveVia.Devices.AutoStamper.AT50
         public byte DayCount;
         public ushort Log_Each_Index;
         public ushort Total_LossCount;
-        public ushort Total_IssuCount;
+        public ushort Total_IssueCount;
         public ushort SlugData;
         public int Total_Loss_Amount;
         public int Total_Day_Amount;

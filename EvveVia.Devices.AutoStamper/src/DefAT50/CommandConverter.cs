@@ -50,7 +50,7 @@ namespace EvveVia.Devices.AutoStamper.DefAT50
         /// <summary>
         /// 장치의 특정 일자의 단축키 요금을 수록정보요청 (스펙 101 → 21)
         /// </summary>
-        public byte[] RequsetSelectedDateHotkeyNIdx(byte SelectedDateIdx, byte keyNo)
+        public byte[] RequestSelectedDateHotkeyNIdx(byte SelectedDateIdx, byte keyNo)
         {
             // keyNo comes before the date index here, unlike RequestIssuNLossInfo.
             return SD50PPacket.GenPacket((byte)Commands.CallHotKey, keyNo, SelectedDateIdx);
@@ -77,9 +77,9 @@ namespace EvveVia.Devices.AutoStamper.DefAT50
         /// <summary>
         /// 장치 단축키에서 지정한 특정 수수료 정보(스펙 105, 현재 구현 23)
         /// </summary>
-        public byte[] RequsetSelectedDateHotkeyNIdx2(byte SelectedDateIdx, byte keyNo)
+        public byte[] RequestSelectedDateHotkeyNIdx2(byte SelectedDateIdx, byte keyNo)
         {
-            // Like RequsetSelectedDateHotkeyNIdx, keyNo precedes the date index.
+            // Like RequestSelectedDateHotkeyNIdx, keyNo precedes the date index.
             return SD50PPacket.GenPacket((byte)Commands.CallHotKey2, keyNo, SelectedDateIdx);
         }
     }

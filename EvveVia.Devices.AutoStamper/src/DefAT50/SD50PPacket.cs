@@ -66,7 +66,7 @@ namespace EvveVia.Devices.AutoStamper.DefAT50
         /// <summary>
         /// 수신된 통신데이터 파싱
         /// </summary>
-        public bool UpdateRecivedDat(byte dat)
+        public bool UpdateReceivedDat(byte dat)
         {
             switch (curState)
             {
