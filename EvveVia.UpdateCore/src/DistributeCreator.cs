@@ -99,7 +99,7 @@ public class DistributeCreator
         {
             var mFile = new MapFilesXml();
             mFile.CreateMapFile(mapFilePathList);
-            var xmlFilePath = Path.Combine(this.TargetBaseDir, "MapFile.xml");
+            var xmlFilePath = Path.Combine(this.TargetBaseDir, MapFilesXml.MapFileName);
             XmlBaseSettings<MapFilesXml>.Save(mFile, xmlFilePath, false);
             // The copies go into a folder that was just created, so File.Copy does not meet an
             // existing file. Two SubRoots with the same MapFileName would still make it throw.

@@ -108,7 +108,7 @@ namespace EvveVia.UpdateCore
         {
             client = new WebDownloader(server, downloadPath);
 
-            LocalMapDir = Path.Combine(downloadPath, "Map");
+            LocalMapDir = Path.Combine(downloadPath, MapFilesXml.LocalMapPath);
             ZipDir = Path.Combine(downloadPath, "DownloadZip");
             ExtractDir = Path.Combine(downloadPath, "Extracted");
             LazeInstallDir = Path.Combine(downloadPath, "LazeInstall");
@@ -166,8 +166,8 @@ namespace EvveVia.UpdateCore
         {
             RaiseStatusChangedEvent(DownloadStatus.MapDownload);
             CreateDirectory(LocalMapDir);
-            string mapPath = Path.Combine(LocalMapDir, "MapFile.xml");
-            Download("MapFile.xml", mapPath);
+            string mapPath = Path.Combine(LocalMapDir, MapFilesXml.MapFileName);
+            Download(MapFilesXml.MapFileName, mapPath);
             var mapFilesXml = MapFilesXml.Load(mapPath, false);
 
             var result = new Dictionary<string, FileInfo>();
@@ -195,8 +195,6 @@ namespace EvveVia.UpdateCore
                     LoggerForInheritance<Logger>.Log("DownloadFile(" + subMap.FilePath + ")");
                     Download(subMap.ServerPath, subMapPath);
                 }
-
-                SubRoot.ToSubRootName(subMapPath);
 
                 result.Add(SubRoot.ToSubRootName(subMapPath), subMap);
             }
@@ -351,18 +349,18 @@ namespace EvveVia.UpdateCore
             int progress = 0;
             int total = files.Count();
 
-            CallProgressCountChangedEvent(progress, total);
+            RaiseProgressCountChangedEvent(progress, total);
             foreach (FileInfo file in files)
             {
-                CallProgressCountChangedEvent(++progress, total);
+                RaiseProgressCountChangedEvent(++progress, total);
 
-                string downEncodePath = CombineWithin(ZipDir, file.ServerPath);
+                string archivePath = CombineWithin(ZipDir, file.ServerPath);
 
-                LoggerForInheritance<Logger>.Log(string.Format("Downloading - {0} -> {1}", file.FilePath, downEncodePath));
+                LoggerForInheritance<Logger>.Log(string.Format("Downloading - {0} -> {1}", file.FilePath, archivePath));
 
-                CreateDirectory(Path.GetDirectoryName(downEncodePath));
+                CreateDirectory(Path.GetDirectoryName(archivePath));
 
-                Download(file.ServerPath, downEncodePath);
+                Download(file.ServerPath, archivePath);
             }
         }
 
@@ -382,11 +380,11 @@ namespace EvveVia.UpdateCore
             {
                 RaiseProgressChangedEvent(++progress, total);
 
-                string downEncodePath = CombineWithin(ZipDir, file.ServerPath);
+                string archivePath = CombineWithin(ZipDir, file.ServerPath);
 
-                LoggerForInheritance<Logger>.Log(string.Format("Extracting - {0}", downEncodePath));
+                LoggerForInheritance<Logger>.Log(string.Format("Extracting - {0}", archivePath));
 
-                Compressor.ExtractFile(downEncodePath, CombineWithin(ExtractDir, Path.GetDirectoryName(file.ServerPath)));
+                Compressor.ExtractFile(archivePath, CombineWithin(ExtractDir, Path.GetDirectoryName(file.ServerPath)));
             }
         }
 
@@ -437,7 +435,7 @@ namespace EvveVia.UpdateCore
 
 
             //파일 복사 실패시 이전 파일에 대한 원상 복귀가 되도록 로직 구성
-            List<string> backupedFiles = new List<string>();
+            List<string> backedUpFiles = new List<string>();
 
             bool success = true;
             Exception err = null;
@@ -463,7 +461,7 @@ namespace EvveVia.UpdateCore
                         string bakFile = oldFile + "_";
                         File.Move(oldFile, bakFile);
 
-                        backupedFiles.Add(bakFile);
+                        backedUpFiles.Add(bakFile);
                     }
 
 
@@ -482,7 +480,7 @@ namespace EvveVia.UpdateCore
 
             if (!success)
             {
-                RestoreFile(backupedFiles);
+                RestoreFile(backedUpFiles);
 
                 if (err == null)
                 {
@@ -490,7 +488,7 @@ namespace EvveVia.UpdateCore
                 }
                 throw err;
             }
-            return backupedFiles;
+            return backedUpFiles;
         }
 
         /// <summary>
@@ -635,7 +633,7 @@ namespace EvveVia.UpdateCore
             }
         }
 
-        private void CallProgressCountChangedEvent(int progress, int total)
+        private void RaiseProgressCountChangedEvent(int progress, int total)
         {
             if (OnProgressCountChanged != null)
             {

@@ -139,8 +139,7 @@ namespace EvveVia.UpdateCore
                 // The task has already completed, so reading Result does not block here.
                 if (checker.Tcs.Task.Result)
                 {
-                    string result = Encoding.UTF8.GetString(checker.UploadResult);
-                    return result;
+                    return Encoding.UTF8.GetString(checker.UploadResult);
                 }
                 else
                 {
@@ -174,9 +173,7 @@ namespace EvveVia.UpdateCore
 
                 if (checker.Tcs.Task.Result)
                 {
-                    var result = checker.UploadStringResult;
-
-                    return result;
+                    return checker.UploadStringResult;
                 }
                 else
                 {
@@ -247,8 +244,7 @@ namespace EvveVia.UpdateCore
                 return false;
             }
 
-            var result = await DownLoadAsync(file.ServerPath, localPath, progressevent);
-            return result;
+            return await DownLoadAsync(file.ServerPath, localPath, progressevent);
         }
 
         public async Task<bool> DownLoadAsync(string serverPath, string localPath, DownloadProgressChangedEventHandler progressevent = null)
