@@ -131,7 +131,7 @@ namespace EvveVia
             str = str.Replace("-", "");
 
             // 본인확인을 위한 구조
-            int keystring = 0;
+            int weightedSum = 0;
 
             // 전체 주민번호 길이만큼 반복문
             for (int i = 0; i < str.Length - 1; i++)
@@ -142,12 +142,12 @@ namespace EvveVia
                 {
                     // Int32.Parse throws on any non-digit character, so the input must be digits
                     // only once spaces and dashes are removed.
-                    keystring += Int32.Parse(chunk.ToString()) * ((i % 8) + 2);
+                    weightedSum += Int32.Parse(chunk.ToString()) * ((i % 8) + 2);
                 }
             }
 
             // 검증 번호와 주민번호의 검증번호가 일치하지 않으면
-            if (((11 - (keystring % 11)) % 10).ToString() != str[str.Length - 1].ToString())
+            if (((11 - (weightedSum % 11)) % 10).ToString() != str[str.Length - 1].ToString())
                 return false;
 
             return true;

@@ -56,7 +56,7 @@ namespace EvveVia
 
         /// <summary>
         /// * note:<br />
-        /// 네트워크 서버의 시간의 전뢰성이 의문시 되는 경우 사용됨.<br />
+        /// 네트워크 서버의 시간의 신뢰성이 의문시 되는 경우 사용됨.<br />
         /// ntp.kornet.net : 시간서버: KT server(pool.ntp.org:기업과 계약하여 운영)<br />
         /// time.bora.net : 시간서버: LG 유플러스<br />
         /// time.kriss.re.kr : 시간서버: 한국표준과학연구원(KRISS)<br />
@@ -100,7 +100,7 @@ namespace EvveVia
             psInfo.UseShellExecute = false;
             psInfo.CreateNoWindow = true;
 
-            Process temp;
+            Process process;
 
             // WCTime -> Windows CE(WinCE)와 PDA 시간 동기화를 관리하는 응용 프로그램
             // w32tm -> 윈도우 time 유틸리티
@@ -112,23 +112,23 @@ namespace EvveVia
                 // 0xFFFFFFFF removes the limit on how far forward the clock may jump, so a large
                 // offset is still applied.
                 psInfo.Arguments = "add \"HKLM\\SYSTEM\\CurrentControlSet\\Services\\W32Time\\Config\" /v MaxPosPhaseCorrection /t REG_DWORD /d 0xFFFFFFFF /f";
-                temp = Process.Start(psInfo);
-                temp.WaitForExit();
-                temp.Close();
+                process = Process.Start(psInfo);
+                process.WaitForExit();
+                process.Close();
 
                 psInfo.FileName = "reg";
                 psInfo.Arguments = "add \"HKLM\\SYSTEM\\CurrentControlSet\\Services\\W32Time\\Config\" /v MaxNegPhaseCorrection /t REG_DWORD /d 0xFFFFFFFF /f";
-                temp = Process.Start(psInfo);
-                temp.WaitForExit();
-                temp.Close();
+                process = Process.Start(psInfo);
+                process.WaitForExit();
+                process.Close();
             }
 
             // The service must be running for the config /update call to reach it.
             psInfo.FileName = "net";
             psInfo.Arguments = "start w32time";
-            temp = Process.Start(psInfo);
-            temp.WaitForExit();
-            temp.Close();
+            process = Process.Start(psInfo);
+            process.WaitForExit();
+            process.Close();
 
             // /config -> 구성
             // /update -> 성공 또는 실패시 모두에서 명령 완료(백그라운드)
@@ -136,29 +136,29 @@ namespace EvveVia
             // Quotes are removed so the server name cannot break out of the quoted argument. With
             // null, an empty peer list is sent.
             psInfo.Arguments = string.Format("/config /syncfromflags:manual /manualpeerlist:\"{0}\" /update", (sntpServer ?? string.Empty).Replace("\"", ""));
-            temp = Process.Start(psInfo);
-            temp.WaitForExit();
-            temp.Close();
+            process = Process.Start(psInfo);
+            process.WaitForExit();
+            process.Close();
 
             // Restarting makes the service reload the new peer list before the resync.
             psInfo.FileName = "net";
             psInfo.Arguments = "stop w32time";
-            temp = Process.Start(psInfo);
-            temp.WaitForExit();
-            temp.Close();
+            process = Process.Start(psInfo);
+            process.WaitForExit();
+            process.Close();
 
             psInfo.FileName = "net";
             psInfo.Arguments = "start w32time";
-            temp = Process.Start(psInfo);
-            temp.WaitForExit();
-            temp.Close();
+            process = Process.Start(psInfo);
+            process.WaitForExit();
+            process.Close();
 
             // /resync -> 이 명령은 체결 시 사용되며 명령이 완료되면 각 서버에 패킷을 보낸다음 시스템 클럭에 적용됩니다.
             psInfo.FileName = "w32tm";
             psInfo.Arguments = "/resync";
-            temp = Process.Start(psInfo);
-            temp.WaitForExit();
-            temp.Close();
+            process = Process.Start(psInfo);
+            process.WaitForExit();
+            process.Close();
         }
     }
 }

@@ -110,24 +110,24 @@ namespace System
         public static string GetCode(this Enum enumValue)
         {
             var fieldInfo = enumValue.GetType().GetField(enumValue.ToString());
-            var cc = fieldInfo.GetCustomAttributes(typeof(CodeAttribute), false).FirstOrDefault() as CodeAttribute;
+            var codeAttribute = fieldInfo.GetCustomAttributes(typeof(CodeAttribute), false).FirstOrDefault() as CodeAttribute;
 
-            if (cc == null)
+            if (codeAttribute == null)
                 return string.Empty;
 
-            return cc.Code;
+            return codeAttribute.Code;
         }
 
 
         public static string GetText(this Enum enumValue)
         {
             var fieldInfo = enumValue.GetType().GetField(enumValue.ToString());
-            var cc = fieldInfo.GetCustomAttributes(typeof(TextAttribute), false).FirstOrDefault() as TextAttribute;
+            var textAttribute = fieldInfo.GetCustomAttributes(typeof(TextAttribute), false).FirstOrDefault() as TextAttribute;
 
-            if (cc == null)
+            if (textAttribute == null)
                 return string.Empty;
 
-            return cc.Text;
+            return textAttribute.Text;
         }
     }
 }

@@ -10,8 +10,8 @@ namespace EvveVia.SystemEnvironment
     public static class Windows
     {
         private const string FRAMEWORK_PATH = @"\Microsoft.NET\Framework";
-        private const string WINDIR1 = "windir";
-        private const string WINDIR2 = "SystemRoot";
+        private const string WINDIR = "windir";
+        private const string SYSTEMROOT = "SystemRoot";
 
         public static bool Is64BitOS()
         {
@@ -172,12 +172,12 @@ namespace EvveVia.SystemEnvironment
             get
             {
                 // should always be "windir", but no harm in being cautious
-                string path = System.Environment.GetEnvironmentVariable(WINDIR1);
+                string path = System.Environment.GetEnvironmentVariable(WINDIR);
                 // Falls back to SystemRoot when windir is unset. The result can still be null,
                 // which makes the framework path start with a backslash.
                 if (string.IsNullOrEmpty(path))
                 {
-                    path = System.Environment.GetEnvironmentVariable(WINDIR2);
+                    path = System.Environment.GetEnvironmentVariable(SYSTEMROOT);
                 }
                 return path;
             }

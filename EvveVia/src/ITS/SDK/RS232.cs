@@ -46,11 +46,11 @@ namespace ITS.SDK
             {
                 if ( str.Substring(0,3).ToUpper().Equals("COM") )
                 {
-                    string numerString = str.Substring(3, str.Length - 3);
+                    string numberString = str.Substring(3, str.Length - 3);
 
                     int r = 0;
 
-                    if ( Int32.TryParse(numerString, out r) )
+                    if ( Int32.TryParse(numberString, out r) )
                     {
                         return r;
                     }

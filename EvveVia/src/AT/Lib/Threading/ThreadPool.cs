@@ -10,15 +10,13 @@ namespace AT.Lib.Threading
             Console.WriteLine("Thread HashCode: {0}", Thread.CurrentThread.GetHashCode());
             Console.WriteLine("Is Thread Pool? : {0}", Thread.CurrentThread.IsThreadPoolThread);
 
-            int minThreads, maxThreads;
+            int workerThreads, completionPortThreads;
 
-            // The out names are misleading: the first is available worker threads and the second
-            // is available I/O completion threads.
-            System.Threading.ThreadPool.GetAvailableThreads(out minThreads, out maxThreads);
+            System.Threading.ThreadPool.GetAvailableThreads(out workerThreads, out completionPortThreads);
 
             Console.WriteLine("Available Threads");
 
-            Console.WriteLine("WorkerThreads: {0}, CompletionPortThreads: {1}", minThreads, maxThreads);
+            Console.WriteLine("WorkerThreads: {0}, CompletionPortThreads: {1}", workerThreads, completionPortThreads);
         }
     }
 }
