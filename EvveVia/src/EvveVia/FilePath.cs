@@ -197,7 +197,7 @@ namespace EvveVia
             if (path[path.Length - 1] != '\\')
                 path = path + "\\";
 
-            return path + str + ext; ;
+            return path + str + ext;
         }
 
         /// <summary>

@@ -15,12 +15,12 @@ namespace System
         /// </summary>
         public static double ToSize(this Int64 value, SizeUnits unit)
         {
-            return (value / (double)Math.Pow(1024, (Int64)unit));
+            return (value / Math.Pow(1024, (Int64)unit));
         }
 
         public static string ToSizeString(this Int64 value, SizeUnits unit)
         {
-            return (value / (double)Math.Pow(1024, (Int64)unit)).ToString("0.00");
+            return (value / Math.Pow(1024, (Int64)unit)).ToString("0.00");
         }
     }
 }

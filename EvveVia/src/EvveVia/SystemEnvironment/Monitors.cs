@@ -99,18 +99,13 @@ namespace EvveVia.SystemEnvironment
         /// </summary>
         public static Size GetMainMonitorSize()
         {
-            System.Drawing.Size size = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Size;
-            return size;
+            return Screen.PrimaryScreen.Bounds.Size;
         }
 
         public static Size GetMonitorSize(int monitorNo)
         {
-            Size size;
-
             // monitorNo is a zero-based index into Screen.AllScreens; out of range throws.
-            size = Screen.AllScreens[monitorNo].Bounds.Size;
-
-            return size;
+            return Screen.AllScreens[monitorNo].Bounds.Size;
         }
 
         public static Rectangle GetMonitorSize(int monitorNo, out bool primary)
@@ -154,8 +149,7 @@ namespace EvveVia.SystemEnvironment
         public static Size GetWorkingAreaSize()
         {
             // Working area of the primary screen only, which excludes the taskbar and docked bars.
-            Size size = Screen.PrimaryScreen.WorkingArea.Size;
-            return size;
+            return Screen.PrimaryScreen.WorkingArea.Size;
         }
 
         /// <summary>
@@ -184,7 +178,7 @@ namespace EvveVia.SystemEnvironment
                 Device_Mode.dmPelsHeight = height;
                 // Orientation 0 is landscape and 1 is portrait (90 degrees), chosen from the
                 // requested shape. A 1080x1920 request asks for rotation.
-                Device_Mode.dmDisplayOrientation = width >= height ? 0 : 1;
+                Device_Mode.dmDisplayOrientation = width >= height ? DMDO_DEFAULT : DMDO_90;
 
                 // CDS_TEST only checks whether the mode is valid; it changes nothing yet.
                 int iRet = NativeMethods.ChangeDisplaySettings(ref Device_Mode, CDS_TEST);
