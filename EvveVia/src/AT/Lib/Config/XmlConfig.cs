@@ -15,7 +15,7 @@ namespace AT.Lib.Config
 	/// </summary>
 	public class XmlConfig
 	{
-		#region Number 변수
+		#region 열거형
 
 		/// <summary>
 		/// The value is always stored as text; the type only controls parsing and formatting.
@@ -45,7 +45,7 @@ namespace AT.Lib.Config
 		/// 생성자
 		/// </summary>
 		/// <param name="filename">설정파일 Path</param>
-		/// <param name="crypt">파일말했시 암호화 여부(사용안함)</param>
+		/// <param name="crypt">파일저장시 암호화 여부(사용안함)</param>
 		public XmlConfig(string filename, bool crypt = false)
 		{
 			// The file is read at construction, and the crypt argument is ignored. If no file
@@ -74,14 +74,14 @@ namespace AT.Lib.Config
 			string _section = section.ToLower();
 			string _key = key.ToLower();
 
-			//섹션検索
+			//섹션검색
 			if (!this.list.ContainsKey(_section))
 			{
 				value = def;
 				return false;
 			}
 
-			//키検索
+			//키검색
 			if (!this.list[_section].ContainsKey(_key))
 			{
 				value = def;
@@ -305,7 +305,7 @@ namespace AT.Lib.Config
 					settings.ConformanceLevel = ConformanceLevel.Document;		//document
 					settings.Indent = true;
 
-					//써보
+					//쓰기
 					using (XmlWriter w = XmlWriter.Create(fs, settings))
 					{
 						//문서선언
