@@ -22,7 +22,7 @@ namespace RalvaLia.View
             this.DataContext = vm;
             InitializeComponent();
 
-            this.btnComfirm.Click += new RoutedEventHandler(btnComfirm_Click);
+            this.btnConfirm.Click += new RoutedEventHandler(btnConfirm_Click);
             this.btnCancel.Click += new RoutedEventHandler(btnCancel_Click);
         }
 
@@ -31,7 +31,7 @@ namespace RalvaLia.View
             this.DialogResult = false;
         }
 
-        void btnComfirm_Click(object sender, RoutedEventArgs e)
+        void btnConfirm_Click(object sender, RoutedEventArgs e)
         {
             try
             {
