@@ -18,7 +18,7 @@ namespace EvveVia.Devices.AutoStamper.AT50
             this.SpeedNumber = record.SpeedNumber;
             // For other types, an Amount of 1 to 5 is a fee-type code, not a price. It gives a
             // unit fee of 0, so all amounts are 0.
-            if (!this.IsFreeType && record.Amount >= 1 && record.Amount <= 5)
+            if (!this.IsFreeType && record.Amount >= (int)FeeTypes.무료 && record.Amount <= (int)FeeTypes.Fax)
             {
                 this.FeeType = (FeeTypes)record.Amount;
                 this.UnitFee = 0;
