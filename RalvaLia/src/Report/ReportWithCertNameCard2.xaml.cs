@@ -1,7 +1,4 @@
-using System.Collections.Generic;
-using System.Windows;
 using System.Windows.Controls;
-using RalvaLia.Model;
 
 namespace RalvaLia.Report
 {
